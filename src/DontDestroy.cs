@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class DontDestroy : MonoBehaviour {
+
+
+	void Start () {
+		// Keeps this object alive across scene loads.
+		DontDestroyOnLoad(gameObject);
+	}
+
+}

@@ -1,0 +1,1 @@
+using System.Collections; using System.Collections.Generic; using UnityEngine;using UnityEngine.SceneManagement; using UnityEngine.UI;  public class SwitchScene:MonoBehaviour{ public void Switch(){ SceneManager.LoadSceneAsync("Main"); SceneManager.UnloadScene(SceneManager.GetActiveScene().name); }}
