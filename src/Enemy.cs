@@ -1280,7 +1280,7 @@ public class Enemy : MonoBehaviour
                                                     if(!player.damageTextGo.activeSelf)
                                                     {
                                                         player.damageTextGo.SetActive(true);
-                                                        player.damageText.SetText(pv);
+                                                        player.damageText.SetText(pv, true, false, false);
                                                     }
 
                                                     player.animator.SetBool("Block", true);
@@ -1309,7 +1309,7 @@ public class Enemy : MonoBehaviour
                                                 if(dValue > 0 && !player.damageTextGo.activeSelf)
                                                 {   
                                                     player.damageTextGo.SetActive(true);
-                                                    player.damageText.SetText(dValue);
+                                                    player.damageText.SetText(dValue, true, false, false);
                                                 }
                                             }
             
@@ -1480,7 +1480,7 @@ public class Enemy : MonoBehaviour
                                                     if(dValue > 0 && !player.damageTextGo.activeSelf)
                                                     {   
                                                         player.damageTextGo.SetActive(true);
-                                                        player.damageText.SetText(dValue);
+                                                        player.damageText.SetText(dValue, true, false, false);
                                                     }
                                                 }
                 
@@ -1811,7 +1811,7 @@ public class Enemy : MonoBehaviour
     }
 
     /// <summary>
-    /// Skill damage: while player.useSkill is on, this enemy takes damage at most once. Slash takes
+    /// Skill damage: while player.useSkill is on, this enemy takes damage at most once. Swirl takes
     /// swirlAttack power within range, and the hammer sets health to 0 within 1.5. Leaving the
     /// skill re-arms getDamageFromSkill.
     /// </summary>
@@ -1821,9 +1821,9 @@ public class Enemy : MonoBehaviour
         {
             if (player.useSkill)
             {
-                if (player.skill == Player.SKILL.slash)
+                if (player.skill == Player.SKILL.swirl)
                 {
-                    // Range depends on the scene. Outside the arena and boss scenes slash reaches
+                    // Range depends on the scene. Outside the arena and boss scenes swirl reaches
                     // 1. In those scenes it reaches 1.8 when no arena object is found. With an
                     // arena object every enemy is hit regardless of distance.
                     if(!arena)
@@ -1843,7 +1843,7 @@ public class Enemy : MonoBehaviour
                                 if(!hitTextGo.activeSelf)
                                 {
                                     hitTextGo.SetActive(true);
-                                    hitText.SetText(v);
+                                    hitText.SetText(v, true, false, false);
                                 }
 
                                 // Called with getHit set, so the tint, sound and particle play at
@@ -1862,7 +1862,7 @@ public class Enemy : MonoBehaviour
                             if(!hitTextGo.activeSelf)
                             {
                                 hitTextGo.SetActive(true);
-                                hitText.SetText(v);
+                                hitText.SetText(v, true, false, false);
                             }
 
                             AddDamage();
@@ -1879,7 +1879,7 @@ public class Enemy : MonoBehaviour
                         if(!hitTextGo.activeSelf)
                         {
                             hitTextGo.SetActive(true);
-                            hitText.SetText(v);
+                            hitText.SetText(v, true, false, false);
                         }
 
                         AddDamage();
@@ -1898,7 +1898,7 @@ public class Enemy : MonoBehaviour
                             hitTextGo.SetActive(true);
                             // Shows the remaining health as the damage, since the hammer takes it
                             // all.
-                            hitText.SetText((int)health);
+                            hitText.SetText((int)health, true, false, false);
                         }
 
                         health = 0;
@@ -1920,9 +1920,9 @@ public class Enemy : MonoBehaviour
             {
                 if (player.useSkill)
                 {
-                    if (player.skill == Player.SKILL.slash)
+                    if (player.skill == Player.SKILL.swirl)
                     {
-                        // Fallback when the player is first found here: slash reaches 0.8, or 1.5
+                        // Fallback when the player is first found here: swirl reaches 0.8, or 1.5
                         // in the "FatBoss" scene.
                         if (Vector2.Distance(transform.position, player.transform.position) < .8f || 
                         SceneManager.GetActiveScene().name == "FatBoss" && Vector2.Distance(transform.position, player.transform.position) < 1.5f)
@@ -1936,7 +1936,7 @@ public class Enemy : MonoBehaviour
                                 if(!hitTextGo.activeSelf)
                                 {
                                     hitTextGo.SetActive(true);
-                                    hitText.SetText((int)globalControll.swirlAttack.power);
+                                    hitText.SetText((int)globalControll.swirlAttack.power, true, false, false);
                                 }
 
                                 AddDamage();
@@ -2068,7 +2068,7 @@ public class Enemy : MonoBehaviour
             if(hitTextGo && !hitTextGo.activeSelf)
             {
                 hitTextGo.SetActive(true);
-                hitText.SetText(damage);
+                hitText.SetText(damage, true, false, false);
             }
 
             hitParticlePos = transform.position;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using System.Runtime.Serialization;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
 /// <summary>
@@ -29,20 +27,6 @@ public class EnterDungoenNewMain : MonoBehaviour {
     public DungeonButtons[] dungeonButtons;
     bool updateButtons;
     private string persistentDataPath;
-
-    /// <summary>
-    /// Restricts deserialization of the saved dungeon type to int and the monster-type enum. Any
-    /// other type in the file throws.
-    /// </summary>
-    private sealed class DungeonTypeBinder : SerializationBinder
-    {
-        public override System.Type BindToType(string assemblyName, string typeName)
-        {
-            if (typeName == typeof(int).FullName) return typeof(int);
-            if (typeName == typeof(GlobalControll.DUNGEONMONSTERTYPE).FullName) return typeof(GlobalControll.DUNGEONMONSTERTYPE);
-            throw new SerializationException("Unexpected type in save data: " + typeName);
-        }
-    }
 
     // Use this for initialization
     void Start()
@@ -243,10 +227,8 @@ public class EnterDungoenNewMain : MonoBehaviour {
                         // If the type file is missing, dungeonMonsterType keeps its earlier value.
                         if(File.Exists(persistentDataPath + "/Dungeon_" + dungeonNumber + "_type"))
                         {
-                            BinaryFormatter dungeonNumbFormatter = new BinaryFormatter();
-                            dungeonNumbFormatter.Binder = new DungeonTypeBinder();
                             FileStream dungeonNumFS = File.Open(persistentDataPath + "/Dungeon_" + dungeonNumber + "_type", FileMode.Open);
-                            globalControll.dungeonMonsterType = (GlobalControll.DUNGEONMONSTERTYPE)dungeonNumbFormatter.Deserialize(dungeonNumFS);
+                            globalControll.dungeonMonsterType = (GlobalControll.DUNGEONMONSTERTYPE)new BinaryReader(dungeonNumFS).ReadInt32();
                             dungeonNumFS.Close();
                         }
                     }

@@ -305,13 +305,13 @@ public class InitGooglePlay : MonoBehaviour {
 				Social.ReportProgress("ACHIEVEMENT_PLAYER_LEVEL_20", 100, (bool success) => { });
 			}
 		}
-		if(File.Exists(persistentDataPath + "/Pet_1.xml")) {
+		if(File.Exists(persistentDataPath + "/pet_1.xml")) {
 			Social.ReportProgress("ACHIEVEMENT_PETS_1", 100, (bool success) => { });
 		} 
-		if((File.Exists(persistentDataPath + "/Pet_1.xml") && File.Exists(persistentDataPath + "/Pet_2.xml")) || (File.Exists(persistentDataPath + "/Pet_1.xml") && File.Exists(persistentDataPath + "/Pet_3.xml"))) {
+		if((File.Exists(persistentDataPath + "/pet_1.xml") && File.Exists(persistentDataPath + "/pet_2.xml")) || (File.Exists(persistentDataPath + "/pet_1.xml") && File.Exists(persistentDataPath + "/pet_3.xml"))) {
 			Social.ReportProgress("ACHIEVEMENT_PETS_2", 100, (bool success) => { });
 		}
-		if(File.Exists(persistentDataPath + "/Pet_1.xml") && File.Exists(persistentDataPath + "/Pet_2.xml") && File.Exists(persistentDataPath + "/Pet_3.xml")) {
+		if(File.Exists(persistentDataPath + "/pet_1.xml") && File.Exists(persistentDataPath + "/pet_2.xml") && File.Exists(persistentDataPath + "/pet_3.xml")) {
 			Social.ReportProgress("ACHIEVEMENT_PETS_3", 100, (bool success) => { });
 		}
 		if(File.Exists(persistentDataPath + "/freePotion")) {

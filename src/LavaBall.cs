@@ -109,7 +109,7 @@ public class LavaBall : MonoBehaviour {
                             if (!player.damageTextGo.activeSelf)
                             {
                                 player.damageTextGo.SetActive(true);
-                                player.damageText.SetText(damage);
+                                player.damageText.SetText(damage, true, false, false);
                             }
                             // Health is reduced by damage truncated to an int.
                             player.health -= (int)damage;

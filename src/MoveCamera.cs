@@ -591,13 +591,13 @@ public class MoveCamera : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// While the fat boss is ready, the room the camera overlaps picks the room type and the layout
+	/// Before the fight (state none), the room the camera overlaps picks the room type and the layout
 	/// for the buttons and door checkers. In any other boss state the room is reset to none.
 	/// </summary>
 	void OnTriggerStay2D (Collider2D other)
 	{
 		if (fatBossScript) {
-			if (fatBossScript.state == FirstBossLockDoors.BOSSSTATE.ready) {
+			if (fatBossScript.state == FirstBossLockDoors.STATE.none) {
 				if (player.fatBoss) {
 					if (posSet) {
 						if (other.tag == "Room") {

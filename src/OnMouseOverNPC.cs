@@ -71,7 +71,7 @@ public class OnMouseOverNPC : MonoBehaviour
 	{
 		// Hover only counts when no menu, message, character window, options screen or travel
 		// button is in the way, and only after the start delay.
-		if(!fastTravel.mouseOverTravelButton && menus.activeMenu == HandleMenus.Menus.None && startDelay > 5 && message && charWindow && message.show == false && charWindow.charWindowOpen == false && options.isOpen == false)
+		if(!fastTravel.mouseOverTravelButton && menus.activeMenu == HandleMenus.ACTIVEMENU.none && startDelay > 5 && message && charWindow && message.show == false && charWindow.charWindowOpen == false && options.isOpen == false)
 		{	
 			// Dispatch is by GameObject name, so renaming an object in the scene silently disables
 			// its hover.

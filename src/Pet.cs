@@ -227,7 +227,7 @@ public class Pet : MonoBehaviour
             }
 
             if (arenaPet) {
-                if (!File.Exists(Application.persistentDataPath + "/Pet_2_Done")) {
+                if (!File.Exists(Application.persistentDataPath + "/pet_2_Done")) {
                     gameObject.SetActive(false);
                 }
             }
@@ -452,7 +452,7 @@ public class Pet : MonoBehaviour
             }
 
             if (name == "Pet Menu_3_Pedo") {
-                if (File.Exists(Application.persistentDataPath + "/pedoPetDone")) {
+                if (File.Exists(Application.persistentDataPath + "/Pedo_Pet_Done")) {
                     if (!switchButton.activeSelf) {
                         switchButton.SetActive(true);
                     }
@@ -498,7 +498,7 @@ public class Pet : MonoBehaviour
             if (playerController.attackedEnemy && playerController.attackedEnemy.type != Enemy.TYPE.chain) {
                 
                 if ((type == TYPE.animals && playerController.attackedEnemy.type == Enemy.TYPE.animal) || 
-                    (type == TYPE.human && playerController.attackedEnemy.type == Enemy.TYPE.human) ||
+                    (type == TYPE.human && playerController.attackedEnemy.type == Enemy.TYPE.humanoid) ||
                     (type == TYPE.monster && playerController.attackedEnemy.type == Enemy.TYPE.monster) ||
                     (type == TYPE.damage)) {
                     petAttackTargetPos = playerController.attackedEnemy.transform.position;
@@ -1932,7 +1932,7 @@ public class Pet : MonoBehaviour
 
         if (SceneManager.GetActiveScene().name != "NewMain") {
             if (SceneManager.GetActiveScene().name != "EndBoss") {
-                if (SceneManager.GetActiveScene().name != "Anean") {
+                if (SceneManager.GetActiveScene().name != "Arena") {
                     if (SceneManager.GetActiveScene().name != "CowLevel") {
                         if (SceneManager.GetActiveScene().name != "Dungeon") {
                             if (SceneManager.GetActiveScene().name != "FatBoss") {

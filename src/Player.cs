@@ -2854,9 +2854,9 @@ public class Player : MonoBehaviour
                                                                         damageValue += globalControll.pet_1.level;
                                                                     }
                                                                 }
-                                                                else if (globalControll.pet_1.type == GlobalControll.PET.TYPE.normal)
+                                                                else if (globalControll.pet_1.type == GlobalControll.PET.TYPE.human)
                                                                 {
-                                                                    if (attackedEnemy.type == Enemy.TYPE.normal)
+                                                                    if (attackedEnemy.type == Enemy.TYPE.humanoid)
                                                                     {
                                                                         damageValue += globalControll.pet_1.level;
                                                                     }
@@ -2914,9 +2914,9 @@ public class Player : MonoBehaviour
                                                                         damageValue += globalControll.pet_2.level;
                                                                     }
                                                                 }
-                                                                else if (globalControll.pet_2.type == GlobalControll.PET.TYPE.normal)
+                                                                else if (globalControll.pet_2.type == GlobalControll.PET.TYPE.human)
                                                                 {
-                                                                    if (attackedEnemy.type == Enemy.TYPE.normal)
+                                                                    if (attackedEnemy.type == Enemy.TYPE.humanoid)
                                                                     {
                                                                         damageValue += globalControll.pet_2.level;
                                                                     }
@@ -2971,9 +2971,9 @@ public class Player : MonoBehaviour
                                                                         damageValue += globalControll.pet_3.level;
                                                                     }
                                                                 }
-                                                                else if (globalControll.pet_3.type == GlobalControll.PET.TYPE.normal)
+                                                                else if (globalControll.pet_3.type == GlobalControll.PET.TYPE.human)
                                                                 {
-                                                                    if (attackedEnemy.type == Enemy.TYPE.normal)
+                                                                    if (attackedEnemy.type == Enemy.TYPE.humanoid)
                                                                     {
                                                                         damageValue += globalControll.pet_3.level;
                                                                     }

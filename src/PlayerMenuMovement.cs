@@ -129,7 +129,7 @@ public class PlayerMenuMovement : MonoBehaviour
             {
                 mouseClickCounter += Time.deltaTime;
 
-                if (handleMenus.activeMenu == HandleMenus.MENU.mapMenu && !optionsScreen.isOpen)
+                if (handleMenus.activeMenu == HandleMenus.ACTIVEMENU.none && !optionsScreen.isOpen)
                 {
                     if (!message.show && !storyTeller.lockPlayer && !storyTeller.mouseOverCharButton)
                     {
@@ -164,9 +164,9 @@ public class PlayerMenuMovement : MonoBehaviour
                 mouseClickCounter = 0.0f;
             }
 
-            // Outside the map menu the target is pinned to the current position so the player
+            // While a menu panel is open the target is pinned to the current position so the player
             // cannot drift.
-            if (handleMenus.activeMenu != HandleMenus.MENU.mapMenu)
+            if (handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none)
             {
                 mouseClickPos = transform.position;
                 mouseClickPos.z = -10;

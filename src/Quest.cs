@@ -620,7 +620,7 @@ public class Quest : MonoBehaviour {
                         else
                         {
 
-                            if (message.show || handleMenus.activeMenu != HandleMenus.MENUS.NONE)
+                            if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none)
                             {
 
                                 questText.text = "";
@@ -771,7 +771,7 @@ public class Quest : MonoBehaviour {
                         else
                         {
 
-                            if (message.show || handleMenus.activeMenu != HandleMenus.MENUS.NONE)
+                            if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none)
                             {
 
                                 questText.text = "";
@@ -827,7 +827,7 @@ public class Quest : MonoBehaviour {
                     else
                     {
 
-                        if (message.show || handleMenus.activeMenu != HandleMenus.MENUS.NONE)
+                        if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none)
                         {
 
                             currentStateText.text = "";
@@ -1440,7 +1440,7 @@ public class Quest : MonoBehaviour {
 					questText.text = allText;
 				} else {
 
-					if (message.show || handleMenus.activeMenu != HandleMenus.MENUS.NONE) {
+					if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none) {
 
 						questText.text = "";
 
@@ -1549,7 +1549,7 @@ public class Quest : MonoBehaviour {
 					questText.text = allText;
 				} else {
 
-					if (message.show || handleMenus.activeMenu != HandleMenus.MENUS.NONE) {
+					if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none) {
 
 						questText.text = "";
 
@@ -1594,7 +1594,7 @@ public class Quest : MonoBehaviour {
 				currentStateText.text = counter + "/" + requirementAmount;
 			} else {
 				
-				if (message.show || handleMenus.activeMenu != HandleMenus.MENUS.NONE) {
+				if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none) {
 					
 					currentStateText.text = "";
 				

@@ -64,7 +64,7 @@ public partial class StoryTeller : MonoBehaviour {
 		if(File.Exists(persistentDataPath + "/churchman")){
             churchman = true;
 		}
-		if(File.Exists(persistentDataPath +"/arenaIntro")){
+		if(File.Exists(persistentDataPath +"/arenaIntroDone")){
             arenaIntro = true;
 		}
         

@@ -332,7 +332,7 @@ public partial class StoryTeller : MonoBehaviour
                     else if (arenaPetReward.type == Pet.TYPE.animals) { message.setMessage(languageManager.GetText(127), false, true); }
                     else if (arenaPetReward.type == Pet.TYPE.damage) { message.setMessage(languageManager.GetText(128), false, true); }
                     else if (arenaPetReward.type == Pet.TYPE.health) { message.setMessage(languageManager.GetText(129), false, true); }
-                    else if (arenaPetReward.type == Pet.TYPE.rascal) { message.setMessage(languageManager.GetText(130), false, true); }
+                    else if (arenaPetReward.type == Pet.TYPE.human) { message.setMessage(languageManager.GetText(130), false, true); }
                     else if (arenaPetReward.type == Pet.TYPE.monster) { message.setMessage(languageManager.GetText(131), false, true); }
                     
                     storyTimer = 0f;
@@ -1077,7 +1077,7 @@ public partial class StoryTeller : MonoBehaviour
                             // The reward row is chosen by daysCounter, so signInGuyReward must
                             // have at least daysCounter + 1 entries. The amount scales with level:
                             // an amount of 10 at player level 4 pays 40.
-                            if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.type.gold)
+                            if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.TYPE.gold)
                             {
 
                                 signInGuy.isGold = true;
@@ -1115,7 +1115,7 @@ public partial class StoryTeller : MonoBehaviour
                 {
                     if (storyTimer > 2f)
                     {
-                        if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.type.gold)
+                        if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.TYPE.gold)
                         {
                             message.setMessage(languageManager.GetText(167) + " " + signInGuyReward[updateTimes.daysCounter].amount*globalControll.playerLevel + " " + languageManager.GetText(168), false, true);
                         }
@@ -1260,7 +1260,7 @@ public partial class StoryTeller : MonoBehaviour
                 {
                     if (storyTimer > .3f)
                     {
-                        if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.type.gold)
+                        if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.TYPE.gold)
                         {
                             signInGuy.isGold = true;
                             if (globalControll)
@@ -1289,7 +1289,7 @@ public partial class StoryTeller : MonoBehaviour
                 {
                     if (storyTimer > 2f)
                     {
-                        if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.type.gold)
+                        if (signInGuyReward[updateTimes.daysCounter].type == SignInGuyReward.TYPE.gold)
                         {
                             message.setMessage(languageManager.GetText(167) + " " + signInGuyReward[updateTimes.daysCounter].amount * globalControll.playerLevel + " " + languageManager.GetText(168), false, true);
                         }
@@ -4183,7 +4183,7 @@ public partial class StoryTeller : MonoBehaviour
                         message.setMessage(languageManager.GetText(129), false, true);
                     }
 
-                    else if (pet_1.type == Pet.TYPE.rascal)
+                    else if (pet_1.type == Pet.TYPE.human)
                     {
                         message.setMessage(languageManager.GetText(130), false, true);
                     }
@@ -4288,9 +4288,8 @@ public partial class StoryTeller : MonoBehaviour
                     {
                         // Each combination of rune markers selects a requirement text: none found
                         // shows 400, one found shows 401, two found show 402, all three show 403
-                        // and 404. These rune marker names are lower case, while the rune cutscene
-                        // checks Rune_1 and its siblings.
-                        if (!File.Exists(persistentDataPath + "/rune_1") && !File.Exists(persistentDataPath + "/rune_2") && !File.Exists(persistentDataPath + "/rune_3"))
+                        // and 404.
+                        if (!File.Exists(persistentDataPath + "/Rune_1") && !File.Exists(persistentDataPath + "/Rune_2") && !File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {
@@ -4299,7 +4298,7 @@ public partial class StoryTeller : MonoBehaviour
                             }
 
                         }
-                        else if (File.Exists(persistentDataPath + "/rune_1") && !File.Exists(persistentDataPath + "/rune_2") && !File.Exists(persistentDataPath + "/rune_3"))
+                        else if (File.Exists(persistentDataPath + "/Rune_1") && !File.Exists(persistentDataPath + "/Rune_2") && !File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {
@@ -4308,7 +4307,7 @@ public partial class StoryTeller : MonoBehaviour
                             }
 
                         }
-                        else if (File.Exists(persistentDataPath + "/rune_1") && !File.Exists(persistentDataPath + "/rune_2") && File.Exists(persistentDataPath + "/rune_3"))
+                        else if (File.Exists(persistentDataPath + "/Rune_1") && !File.Exists(persistentDataPath + "/Rune_2") && File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {
@@ -4317,7 +4316,7 @@ public partial class StoryTeller : MonoBehaviour
                             }
 
                         }
-                        else if (File.Exists(persistentDataPath + "/rune_1") && File.Exists(persistentDataPath + "/rune_2") && !File.Exists(persistentDataPath + "/rune_3"))
+                        else if (File.Exists(persistentDataPath + "/Rune_1") && File.Exists(persistentDataPath + "/Rune_2") && !File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {
@@ -4326,7 +4325,7 @@ public partial class StoryTeller : MonoBehaviour
                             }
 
                         }
-                        else if (!File.Exists(persistentDataPath + "/rune_1") && File.Exists(persistentDataPath + "/rune_2") && !File.Exists(persistentDataPath + "/rune_3"))
+                        else if (!File.Exists(persistentDataPath + "/Rune_1") && File.Exists(persistentDataPath + "/Rune_2") && !File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {
@@ -4335,7 +4334,7 @@ public partial class StoryTeller : MonoBehaviour
                             }
 
                         }
-                        else if (!File.Exists(persistentDataPath + "/rune_1") && File.Exists(persistentDataPath + "/rune_2") && File.Exists(persistentDataPath + "/rune_3"))
+                        else if (!File.Exists(persistentDataPath + "/Rune_1") && File.Exists(persistentDataPath + "/Rune_2") && File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {
@@ -4344,7 +4343,7 @@ public partial class StoryTeller : MonoBehaviour
                             }
 
                         }
-                        else if (!File.Exists(persistentDataPath + "/rune_1") && !File.Exists(persistentDataPath + "/rune_2") && File.Exists(persistentDataPath + "/rune_3"))
+                        else if (!File.Exists(persistentDataPath + "/Rune_1") && !File.Exists(persistentDataPath + "/Rune_2") && File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {
@@ -4353,7 +4352,7 @@ public partial class StoryTeller : MonoBehaviour
                             }
 
                         }
-                        else if (File.Exists(persistentDataPath + "/rune_1") && File.Exists(persistentDataPath + "/rune_2") && File.Exists(persistentDataPath + "/rune_3"))
+                        else if (File.Exists(persistentDataPath + "/Rune_1") && File.Exists(persistentDataPath + "/Rune_2") && File.Exists(persistentDataPath + "/Rune_3"))
                         {
                             if (languageManager)
                             {

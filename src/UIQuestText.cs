@@ -261,7 +261,7 @@ public class UIQuestText : MonoBehaviour
 
                         if (SceneManager.GetActiveScene().name == "NewMain")
                         {
-                            if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.NONE)
+                            if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none)
                             {
                                 questText.text = string.Empty;
                             }
@@ -390,7 +390,7 @@ public class UIQuestText : MonoBehaviour
 
                         if (SceneManager.GetActiveScene().name == "NewMain")
                         {
-                            if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.NONE)
+                            if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none)
                             {
                                 questText.text = string.Empty;
                             }
@@ -455,7 +455,7 @@ public class UIQuestText : MonoBehaviour
 
                     if (SceneManager.GetActiveScene().name == "NewMain")
                     {
-                        if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.NONE)
+                        if (message.show || handleMenus.activeMenu != HandleMenus.ACTIVEMENU.none)
                         {
                             currentStateText.text = string.Empty;
                         }

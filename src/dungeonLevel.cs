@@ -62,7 +62,7 @@ public class dungeonLevel : MonoBehaviour {
 
 						// The dungeon 9 floor count stays hidden as ??? until its boss is killed,
 						// and also inside the boss scene.
-						if (System.IO.File.Exists (persistentDataPath + "/OcctoKilled")) {
+						if (System.IO.File.Exists (persistentDataPath + "/occtoKilled")) {
 							if (SceneManager.GetActiveScene ().name != "OcctoBoss") {
 								dungeonLevelText.text = globalControll.dungeonNumber + " - " + globalControll.dungeonLevel + "/" + (globalControll.dungeonNumber / 2 + 2);
 							} else {

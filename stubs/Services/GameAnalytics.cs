@@ -1,0 +1,7 @@
+// Stand-in for the GameAnalytics SDK (GameAnalyticsSDK): the scripts only name it in a `using`.
+namespace GameAnalyticsSDK
+{
+	static class NamespacePlaceholder
+	{
+	}
+}

@@ -1,0 +1,17 @@
+// Stand-in for the Unity engine (UnityEngine.Debug): log lines go to the console.
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message) { System.Console.WriteLine(message); }
+		public static void LogError(object message) { System.Console.Error.WriteLine(message); }
+	}
+}
+
+// A script names this namespace; nothing in it is used.
+namespace UnityEngine.Assertions
+{
+	internal static class NamespacePlaceholder
+	{
+	}
+}
