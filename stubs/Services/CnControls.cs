@@ -1,4 +1,4 @@
-// Stand-in for the CnControls joystick (SimpleJoystick): the axes hold what the host's Drag sets; the game reads and clears them.
+// Stand-in for the CnControls joystick (SimpleJoystick): the axes hold what the host's Drag sets, with the touch held while dragging; the game reads and clears them.
 namespace CnControls
 {
 	public class VirtualAxis
@@ -16,6 +16,14 @@ namespace CnControls
 		{
 			HorizintalAxis.Value = System.Math.Clamp(offset.x, -1f, 1f);
 			VerticalAxis.Value = System.Math.Clamp(offset.y, -1f, 1f);
+			// The finger on the stick is a held touch: down when the drag starts, up when it lets go.
+			if (offset.x != 0f || offset.y != 0f)
+			{
+				if (!UnityEngine.Input.GetMouseButton(0))
+					UnityEngine.Input.PressNext();
+			}
+			else
+				UnityEngine.Input.ReleaseNext();
 		}
 	}
 }

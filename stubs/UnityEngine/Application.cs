@@ -17,6 +17,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static string version { get { return "1.0"; } }
 		public static void OpenURL(string url) { urls.Add(url); }
-		public static void Quit() { quitCalled = true; }
+		// recorded; the behaviours hear OnApplicationQuit, as the app quits
+		public static void Quit() { quitCalled = true; World.Quit(); }
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (Component, Behaviour, MonoBehaviour, coroutine yield types): components forward to their GameObject; the World runs them.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 

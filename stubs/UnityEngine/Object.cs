@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Object): names, instance ids, Instantiate/Destroy, Unity's "fake null".
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

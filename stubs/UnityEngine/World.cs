@@ -96,6 +96,13 @@ namespace UnityEngine
 			return any;
 		}
 
+		// Application.Quit: OnApplicationQuit to the behaviours of every active object
+		internal static void Quit()
+		{
+			foreach (GameObject g in Live())
+				Send(g, "OnApplicationQuit", null, false);
+		}
+
 		// ---- lifecycle
 		internal static void ComponentAdded(Component c)
 		{
@@ -355,7 +362,7 @@ namespace UnityEngine
 				g.tr.root.gameObject.dontDestroy = true;
 		}
 
-		// ---- Invoke timers (scaled time; held while the object is inactive)
+		// ---- Invoke timers (scaled time; they go on while the object is inactive, as in Unity)
 		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate)
 		{
 			invokes.Add(new Invocation { mb = mb, method = method, due = Time.time + time, rate = rate });
@@ -373,7 +380,7 @@ namespace UnityEngine
 		{
 			foreach (Invocation i in invokes.ToList())
 			{
-				if (!invokes.Contains(i) || i.due > Time.time || i.mb.destroyed || !i.mb.go.activeInHierarchy)
+				if (!invokes.Contains(i) || i.due > Time.time || i.mb.destroyed)
 					continue;
 				if (i.rate > 0f)
 					i.due += i.rate;
