@@ -196,7 +196,6 @@ public class GlobalControll : MonoBehaviour {
 	int savedGold, savedDiamonds, savedCookies;
 	int savedLevel, savedStrenght, savedAgility, savedHlt;
 	int savedEnemys, savedGems, savedGoldTotal, savedQuests, savedTreasures;
-	int savedWeaponStrenght, savedWeaponAgility;
 
 	// the power of one skill level, as the scene sets power
 	float swirlLevelPower, healLevelPower, shieldLevelPower, heavyLevelPower;
@@ -258,14 +257,6 @@ public class GlobalControll : MonoBehaviour {
 
 		SetSkillPower ();
 
-		// Each level bought adds 10 max health, 1 strength and 1 agility, and heals fully.
-		if (playerLevel > savedLevel) {
-			int levels = playerLevel - savedLevel;
-			playerStats.hlt += levels * 10;
-			playerStrenght += levels;
-			playerAgility += levels;
-			playerHealth = playerStats.hlt;
-		}
 		if (playerLevel != savedLevel || playerStrenght != savedStrenght || playerAgility != savedAgility || playerStats.hlt != savedHlt
 		    || allEnemysKilledConuter != savedEnemys || allGemsCollectedConuter != savedGems || allGoldCollectedConuter != savedGoldTotal
 		    || allQuestsDoneCounter != savedQuests || allTreasuresCollectedConuter != savedTreasures) {
@@ -285,11 +276,6 @@ public class GlobalControll : MonoBehaviour {
 		if (cookies != savedCookies) {
 			SaveInt ("/cookies.xml", cookies);
 			savedCookies = cookies;
-		}
-
-		// the smith's first upgrade is free and does not call SaveWeapon
-		if (weaponStrenght != savedWeaponStrenght || WeaponAgility != savedWeaponAgility) {
-			SaveWeapon ();
 		}
 	}
 
@@ -380,8 +366,6 @@ public class GlobalControll : MonoBehaviour {
 		bladeName = null;
 		guardName = null;
 		holdName = null;
-		savedWeaponStrenght = weaponStrenght;
-		savedWeaponAgility = WeaponAgility;
 	}
 
 	public void SaveBackBag () {
@@ -550,8 +534,6 @@ public class GlobalControll : MonoBehaviour {
 		savedGoldTotal = allGoldCollectedConuter;
 		savedQuests = allQuestsDoneCounter;
 		savedTreasures = allTreasuresCollectedConuter;
-		savedWeaponStrenght = weaponStrenght;
-		savedWeaponAgility = WeaponAgility;
 	}
 
 	PET GetPet (int n) {

@@ -127,7 +127,8 @@ public class Quest : MonoBehaviour {
 
 
 	/// <summary>
-	/// RandomizeQuests reads only timeLoadDone from this.
+	/// RandomizeQuests reads timeLoadDone and the quest slot time from this; each roll sets
+	/// updateQuestsTime.
 	/// </summary>
 	public UpdateTimes updateTimes;
 
@@ -1194,13 +1195,14 @@ public class Quest : MonoBehaviour {
 
 	/// <summary>
 	/// Rolls a new quest and writes it straight to the save file, regardless of the save flag.
-	/// Needs rewardImage, rewardText, questText, state, q_1 and q_2 assigned, and a languageManager
-	/// when the requirement is 1.
+	/// Needs rewardImage, rewardText, questText, state, q_1, q_2 and updateTimes assigned, and a
+	/// languageManager when the requirement is 1.
 	/// </summary>
 	public void InitQuests ()
 	{
 		
 		lastDay = System.DateTime.Now.Day;
+		updateTimes.updateQuestsTime = true;
 
 		counter = 0;
 		questDone = false;
@@ -1770,7 +1772,12 @@ public class Quest : MonoBehaviour {
 			if (updateTimes.timeLoadDone) {
 
 				if (System.DateTime.Now.Day != lastDay) {
+					randomQuest = true;
+				}
 
+				// A new 8-hour slot (0, 8, 16 o'clock) since the last roll rolls all three slots.
+				if (updateTimes.lastTimUpdateDifferenceQuests.differneceInSeconds >= 28800 && !updateTimes.updateQuestsTime) {
+					randomQuest = q_1.randomQuest = q_2.randomQuest = true;
 				}
 
 			}
@@ -2119,6 +2126,8 @@ public class Quest : MonoBehaviour {
 				uiQuest.reload = true;
 
 				randomQuest = false;
+				// UpdateTimes saves the start of this slot in questTime.xml.
+				updateTimes.updateQuestsTime = true;
 
 				save = true;
 

@@ -27,10 +27,9 @@ public class SignInButton : MonoBehaviour {
 	private PoolObjectsIndex poolObjectsIndex;
 	private Vector3 instantiatePos;
 	/// <summary>
-	/// Starts true, so the reward is paid on the first Update after Start unless the object begins
-	/// inactive.
+	/// Set by DoUpdate from a used day's collect flag; Update pays while it is true.
 	/// </summary>
-	public bool collected = true;
+	public bool collected;
 	private GlobalControll globalControll;
 	private bool rewardPaid;
 	public bool save;
@@ -92,7 +91,7 @@ public class SignInButton : MonoBehaviour {
 			dayText.color = text_active;
 			image.color = Color.white;
 			checkArrow.enabled = true;
-			// Only used days copy the saved collect flag, so collected stays true until this runs.
+			// Only used days copy the saved collect flag.
 			collected = state.collect;
 		} else {
 			checkArrow.enabled = false;

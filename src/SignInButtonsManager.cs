@@ -34,7 +34,9 @@ public class SignInButtonsManager : MonoBehaviour {
 					for (int i = 0; i < buttons.Length; i++) {
 						buttons [i].state.used = false;
 						buttons [i].state.active = false;
-						buttons [i].state.collect = false;
+						// A new month: each day pays again once signed, and keeps that in its file.
+						buttons [i].state.collect = true;
+						buttons [i].save = true;
 					}
 					lastDay = 1;
 					buttons [0].state.active = true;

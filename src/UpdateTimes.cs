@@ -476,6 +476,9 @@ public class UpdateTimes : MonoBehaviour {
 		file.Close ();
 
 		updateQuestsTime = false;
+		// The saved slot has just begun; the next tick measures from it.
+		lastTimUpdateDifferenceQuests.differneceInSeconds = 0;
+		questTimeLoaded = true;
 	}
 	public void LoadRewardDate(){
 		if (File.Exists(Application.persistentDataPath + "/rewardDay"))
