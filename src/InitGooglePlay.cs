@@ -132,7 +132,11 @@ public class InitGooglePlay : MonoBehaviour {
 		}
 	}
 
-	void OnApplicationQuit() {
+	void OnApplicationQuit() { //save total played time to disk
+		BinaryFormatter bf = new BinaryFormatter();
+		FileStream stream = File.Create(persistentDataPath + "/totalPlayedTime");
+		bf.Serialize(stream, totalPlayedTimeInSeconds);
+		stream.Close();
 	}
 
 	public void ShowSelectUI() {
@@ -206,6 +210,8 @@ public class InitGooglePlay : MonoBehaviour {
 		if(logedIn) {
 			HandleAchivements();
 		}
+		SaveFilesToCloud();
+		LoadFilesFromCloud();
 	}
 
 	void HandleAchivements() {

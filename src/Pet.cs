@@ -680,6 +680,9 @@ public class Pet : MonoBehaviour
                     if ((int)type == excludeNumber) {
                         type = (TYPE)type + 1;
                     }
+                    if ((int)type >= Enum.GetValues(typeof(TYPE)).Length) {
+                        type = TYPE.human;
+                    }
 
                     frameTimer = 0;
                 }
@@ -1678,7 +1681,7 @@ public class Pet : MonoBehaviour
                 }
 
                 for (int i = 0; i < tailParts.Length; i++) {
-                    if (tailParts[i].name == tail_2.sprite.name) {
+                    if (tailParts[i].name == tail.sprite.name) {
                         petAttribute.tail_2SpriteNumber = i;
                     }
                 }
@@ -1752,7 +1755,7 @@ public class Pet : MonoBehaviour
                 }
 
                 for (int i = 0; i < tailParts.Length; i++) {
-                    if (tailParts[i].name == tail_2.sprite.name) {
+                    if (tailParts[i].name == tail.sprite.name) {
                         petAttribute.tail_2SpriteNumber = i;
                     }
                 }
@@ -1828,7 +1831,7 @@ public class Pet : MonoBehaviour
                 }
 
                 for (int i = 0; i < tailParts.Length; i++) {
-                    if (tailParts[i].name == tail_2.sprite.name) {
+                    if (tailParts[i].name == tail.sprite.name) {
                         petAttribute.tail_2SpriteNumber = i;
                     }
                 }

@@ -7,20 +7,20 @@ using System.Runtime.Serialization.Formatters.Binary;
 public partial class StoryTeller : MonoBehaviour {
     
 	// Reads an Int32 stored as a single boxed primitive in the BinaryFormatter stream layout:
-	// serialization header (17 bytes), MemberPrimitiveTyped record (Int32), MessageEnd.
+	// serialization header (17 bytes), the System.Int32 class record with its m_value member, MessageEnd.
 	private static int ReadSavedInt(FileStream file){
 		// The reader is never disposed here; the caller closes the stream, so the reader must not
 		// be wrapped in a using block that would close it early.
 		BinaryReader reader = new BinaryReader(file);
-		byte[] data = reader.ReadBytes(24);
-		// Rejects files shorter than 24 bytes or with the wrong record markers before reading, so
+		byte[] data = reader.ReadBytes(54);
+		// Rejects files shorter than 54 bytes or with the wrong record markers before reading, so
 		// a truncated or different-format file throws instead of returning a garbage value.
-		if(data.Length < 24 || data[0] != 0 || data[17] != 8 || data[18] != 8 || data[23] != 11){
+		if(data.Length < 54 || data[0] != 0 || data[17] != 4 || data[48] != 8 || data[53] != 11){
 			throw new SerializationException("Unexpected save data format.");
 		}
-		// Reads the four little-endian bytes at offsets 19 to 22, the payload between the Int32
+		// Reads the four little-endian bytes at offsets 49 to 52, the payload between the Int32
 		// type code and the end marker.
-		return System.BitConverter.ToInt32(data, 19);
+		return System.BitConverter.ToInt32(data, 49);
 	}
 
 	void Start(){

@@ -103,6 +103,7 @@ public class UpgradeSword : MonoBehaviour {
 			if(!File.Exists (persistentDataPath + "/firstUpgrade")){
 				globalControll.WeaponAgility = globalControll.WeaponAgility + 1;
 				File.Create (persistentDataPath + "/firstUpgrade");
+				globalControll.SaveWeapon ();
 				AudioSource.PlayClipAtPoint (hammer, Camera.main.transform.position, 0.5f);
 				Save ();
 			}else if(globalControll.playerGold >= agilityPrice){
@@ -126,6 +127,7 @@ public class UpgradeSword : MonoBehaviour {
 			if(!File.Exists (Application.persistentDataPath + "/firstUpgrade")){
 				globalControll.weaponStrenght = globalControll.weaponStrenght + 1;
 				File.Create (Application.persistentDataPath + "/firstUpgrade");
+				globalControll.SaveWeapon ();
 				AudioSource.PlayClipAtPoint (hammer, Camera.main.transform.position, 0.5f);
 				Save ();
 			}else if(globalControll.playerGold >= strenghtPrice){
