@@ -1009,7 +1009,7 @@ public class LootObject : MonoBehaviour
                                 instantiatePos.x = UnityEngine.Random.Range(transform.position.x - 0.3f, transform.position.x + 0.3f);
                                 instantiatePos.y = UnityEngine.Random.Range(transform.position.y - 0.3f, transform.position.y + 0.3f);
                                 instantiatePos.z = 10f;
-                                for (int j = 0; j < poolObjectsIndex.coins.Length; j++)
+                                for (int j = 0; j < (isGem ? poolObjectsIndex.gems.Length : poolObjectsIndex.coins.Length); j++)
                                 {
                                     if (!isGem)
                                     {
@@ -1079,7 +1079,7 @@ public class LootObject : MonoBehaviour
                                 instantiatePos.x = UnityEngine.Random.Range(transform.position.x - 0.3f, transform.position.x + 0.3f);
                                 instantiatePos.y = UnityEngine.Random.Range(transform.position.y - 0.3f, transform.position.y + 0.3f);
                                 instantiatePos.z = 10f;
-                                for (int j = 0; j < poolObjectsIndex.coins.Length; j++)
+                                for (int j = 0; j < (isGem ? poolObjectsIndex.gems.Length : poolObjectsIndex.coins.Length); j++)
                                 {
                                     if (!isGem)
                                     {
@@ -1145,7 +1145,7 @@ public class LootObject : MonoBehaviour
                                 instantiatePos.x = UnityEngine.Random.Range(transform.position.x - 0.3f, transform.position.x + 0.3f);
                                 instantiatePos.y = UnityEngine.Random.Range(transform.position.y - 0.3f, transform.position.y + 0.3f);
                                 instantiatePos.z = 10f;
-                                for (int j = 0; j < poolObjectsIndex.coins.Length; j++)
+                                for (int j = 0; j < (isGem ? poolObjectsIndex.gems.Length : poolObjectsIndex.coins.Length); j++)
                                 {
                                     if (!isGem)
                                     {
@@ -1522,7 +1522,7 @@ public class LootObject : MonoBehaviour
                                         instantiatePos.x = UnityEngine.Random.Range(transform.position.x - 0.3f, transform.position.x + 0.3f);
                                         instantiatePos.y = UnityEngine.Random.Range(transform.position.y - 0.3f, transform.position.y + 0.3f);
                                         instantiatePos.z = 10f;
-                                        for (int j = 0; j < poolObjectsIndex.coins.Length; j++)
+                                        for (int j = 0; j < (isGem ? poolObjectsIndex.gems.Length : poolObjectsIndex.coins.Length); j++)
                                         {
                                             if (!isGem)
                                             {
@@ -1585,7 +1585,7 @@ public class LootObject : MonoBehaviour
                                         instantiatePos.x = UnityEngine.Random.Range(transform.position.x - 0.3f, transform.position.x + 0.3f);
                                         instantiatePos.y = UnityEngine.Random.Range(transform.position.y - 0.3f, transform.position.y + 0.3f);
                                         instantiatePos.z = 10f;
-                                        for (int j = 0; j < poolObjectsIndex.coins.Length; j++)
+                                        for (int j = 0; j < (isGem ? poolObjectsIndex.gems.Length : poolObjectsIndex.coins.Length); j++)
                                         {
                                             if (!isGem)
                                             {
@@ -1648,7 +1648,7 @@ public class LootObject : MonoBehaviour
                                         instantiatePos.x = UnityEngine.Random.Range(transform.position.x - 0.3f, transform.position.x + 0.3f);
                                         instantiatePos.y = UnityEngine.Random.Range(transform.position.y - 0.3f, transform.position.y + 0.3f);
                                         instantiatePos.z = 10f;
-                                        for (int j = 0; j < poolObjectsIndex.coins.Length; j++)
+                                        for (int j = 0; j < (isGem ? poolObjectsIndex.gems.Length : poolObjectsIndex.coins.Length); j++)
                                         {
                                             if (!isGem)
                                             {

@@ -205,6 +205,15 @@ public class LootWindow : MonoBehaviour {
                 // stay fixed while it is open.
                 if (randomStats)
                 {
+                    // The new sword shows the dropped one's parts (its renderers: blade, guard, hold).
+                    SpriteRenderer[] parts = swordGO.GetComponentsInChildren<SpriteRenderer>();
+                    newBladeImage.sprite = parts[0].sprite;
+                    newBladeImage.color = parts[0].color;
+                    newGuardImage.sprite = parts[1].sprite;
+                    newGuardImage.color = parts[1].color;
+                    newHoldImage.sprite = parts[2].sprite;
+                    newHoldImage.color = parts[2].color;
+
                     if (!globalControll.arena)
                     {
                         // Below dungeon 5 the base would be negative; it is clamped to 0, so early

@@ -138,6 +138,32 @@ public class PoolObject : MonoBehaviour
 
     }
 
+    // A click near the player picks up a dropped sword (the loot window shows it), the milk can
+    // (its file opens the cow level) or a rune (its Rune_N file).
+    void OnMouseOver()
+    {
+        PoolObjectsIndex index = GameObject.FindGameObjectWithTag("PoolObjectsIndex").GetComponent<PoolObjectsIndex>();
+        int rune = this == index.rune_1 ? 1 : this == index.rune_2 ? 2 : this == index.rune_3 ? 3 : 0;
+        if (inUse && Input.GetMouseButtonUp(0) && (tag == "LootSword" || tag == "Milk" || rune > 0))
+        {
+            Player player = Camera.main.GetComponentInChildren<Player>();
+            LootWindow lootWindow = GameObject.FindGameObjectWithTag("LootWindow").GetComponent<LootWindow>();
+            if (!player.nearEnemy && Vector2.Distance(transform.position, player.transform.position) < 1)
+            {
+                if (tag == "Milk" || rune > 0)
+                {
+                    System.IO.File.Create(Application.persistentDataPath + (rune > 0 ? "/Rune_" + rune : "/milkcan")).Close();
+                    Destroy(gameObject);
+                }
+                else if (!lootWindow.isOpen)
+                {
+                    lootWindow.swordGO = child;
+                    lootWindow.isOpen = true;
+                }
+            }
+        }
+    }
+
     public void SetObject(Vector3 position)
     {
         transform.position = position;
