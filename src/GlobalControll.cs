@@ -55,7 +55,6 @@ public class GlobalControll : MonoBehaviour {
 		public int allEnemysKilledConuter;
 		public int allGemsCollectedConuter;
 		public int allGoldCollectedConuter;
-		public int allQuestsDoneCounter;
 		public int allTreasuresCollectedConuter;
 	}
 
@@ -386,8 +385,11 @@ public class GlobalControll : MonoBehaviour {
 			allEnemysKilledConuter = player.allEnemysKilledConuter;
 			allGemsCollectedConuter = player.allGemsCollectedConuter;
 			allGoldCollectedConuter = player.allGoldCollectedConuter;
-			allQuestsDoneCounter = player.allQuestsDoneCounter;
 			allTreasuresCollectedConuter = player.allTreasuresCollectedConuter;
+		}
+		// the count of done quests, as InitGooglePlay reads it
+		if (File.Exists (persistentDataPath + "/doneQuests")) {
+			allQuestsDoneCounter = (int)LoadObject ("/doneQuests");
 		}
 
 		if (File.Exists (persistentDataPath + "/gold.xml")) {
@@ -505,9 +507,9 @@ public class GlobalControll : MonoBehaviour {
 		player.allEnemysKilledConuter = allEnemysKilledConuter;
 		player.allGemsCollectedConuter = allGemsCollectedConuter;
 		player.allGoldCollectedConuter = allGoldCollectedConuter;
-		player.allQuestsDoneCounter = allQuestsDoneCounter;
 		player.allTreasuresCollectedConuter = allTreasuresCollectedConuter;
 		SaveObject ("/player.xml", player);
+		SaveInt ("/doneQuests", allQuestsDoneCounter);
 
 		savedLevel = playerLevel;
 		savedStrenght = playerStrenght;

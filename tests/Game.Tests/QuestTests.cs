@@ -37,6 +37,7 @@ public class QuestTests : GameTest
 		EngineHost.RunFrames(2);
 		Assert.Equal(money + quest.reward, Money(global, quest));
 		Assert.Equal(1, global.allQuestsDoneCounter);
+		Assert.Equal(1, ReadSave<int>("doneQuests"));
 		Assert.False(quest.collectButton.activeSelf);
 		Assert.True(quest.doneImage.enabled);
 		PoolObjectsIndex pool = GameObject.FindGameObjectWithTag("PoolObjectsIndex").GetComponent<PoolObjectsIndex>();
