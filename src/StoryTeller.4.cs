@@ -5490,6 +5490,7 @@ public partial class StoryTeller : MonoBehaviour
                 endScenePlayerAnimator.SetBool("Walk", true);
                 storyTimer = 0f;
                 storyStep++;
+                if (!File.Exists(persistentDataPath + "/OutroDone")) { File.Create(persistentDataPath + "/OutroDone"); }
             }
             else if (storyStep == 251f)
             {

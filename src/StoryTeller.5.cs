@@ -7,9 +7,8 @@ if(attackZombie==true){ playerMenu.playerMoveSpeed=4; if(zombie_alive[zombieNumb
 // While walking to the attack spot the zombie and its guard stop fighting, and the player sprite
 // is flipped to face the zombie; equal x leaves the facing unchanged.
 fightingZombie[zombieNumber].fight=false; fightingGuard[zombieNumber].fight=false; if(playerMenu.transform.position.x>fightingZombie[zombieNumber].transform.position.x){ playerMenu.playerTransform.localScale=playerMenu.left; }else if(playerMenu.transform.position.x<fightingZombie[zombieNumber].transform.position.x){ playerMenu.playerTransform.localScale=playerMenu.right; }}
-if(Vector2.Distance(playerMenu.transform.position,attackPos[zombieNumber].position)<0.1f){ if(getRndAttackAnim==true){ storyTimer=0; int rnd=Random.Range(1,5); if(playerMenu.transform.position.x>fightingZombie[zombieNumber].transform.position.x){ playerMenu.playerTransform.localScale=playerMenu.left; }else if(playerMenu.transform.position.x<fightingZombie[zombieNumber].transform.position.x){ playerMenu.playerTransform.localScale=playerMenu.right; }
-// Random.Range(1,5) yields 1 to 4, so the rnd==0 branch never runs and a roll of 4 sets no attack
-// animation at all.
+if(Vector2.Distance(playerMenu.transform.position,attackPos[zombieNumber].position)<0.1f){ if(getRndAttackAnim==true){ storyTimer=0; int rnd=Random.Range(0,4); if(playerMenu.transform.position.x>fightingZombie[zombieNumber].transform.position.x){ playerMenu.playerTransform.localScale=playerMenu.left; }else if(playerMenu.transform.position.x<fightingZombie[zombieNumber].transform.position.x){ playerMenu.playerTransform.localScale=playerMenu.right; }
+// Random.Range(0,4) yields 0 to 3: each roll sets one of the four attack animations.
 camShake.shake=0.3f; if(rnd==0){ playerMenu.animator.SetBool("AttackLeft_1",true); }else if(rnd==1){ playerMenu.animator.SetBool("AttackLeft_2",true); }else if(rnd==2){ playerMenu.animator.SetBool("AttackRight_1",true); }else if(rnd==3){ playerMenu.animator.SetBool("AttackRight_2",true); }
 // Two kills turn off the first fight sound and four kills the second; each kill adds one, so the
 // counts are only hit if every zombie dies exactly once.
