@@ -1838,7 +1838,7 @@ public class Enemy : MonoBehaviour
                                 // The power is truncated to an int before it is subtracted and
                                 // shown.
                                 int v = (int)globalControll.swirlAttack.power;
-                                health -= v;
+                                damage = v;
 
                                 if(!hitTextGo.activeSelf)
                                 {
@@ -1847,7 +1847,7 @@ public class Enemy : MonoBehaviour
                                 }
 
                                 // Called with getHit set, so the tint, sound and particle play at
-                                // once. AddDamage also subtracts the last damage passed to Hit.
+                                // once. AddDamage subtracts the power.
                                 AddDamage();
                             }
                         }
@@ -1857,7 +1857,7 @@ public class Enemy : MonoBehaviour
                             getDamageFromSkill = false;
                             
                             int v = (int)globalControll.swirlAttack.power;
-                            health -= v;
+                            damage = v;
 
                             if(!hitTextGo.activeSelf)
                             {
@@ -1874,7 +1874,7 @@ public class Enemy : MonoBehaviour
                         getDamageFromSkill = false;
                         
                         int v = (int)globalControll.swirlAttack.power;
-                        health -= v;
+                        damage = v;
 
                         if(!hitTextGo.activeSelf)
                         {
@@ -1931,7 +1931,7 @@ public class Enemy : MonoBehaviour
                             {
                                 getHit = true;
                                 getDamageFromSkill = false;
-                                health -= (int)globalControll.swirlAttack.power;
+                                damage = (int)globalControll.swirlAttack.power;
 
                                 if(!hitTextGo.activeSelf)
                                 {

@@ -159,13 +159,13 @@ public class GameOver : MonoBehaviour
         {
             if (arena)
             {
-                // The wave the player died on is not counted as cleared, so wave 1 saves nothing
-                // and dying on wave 8 saves 7.
+                // Saves the wave reached, as ExitGame does (the readers show one less); dying on
+                // wave 1 saves nothing.
                 if(arena.waveCounter - 1 > 0)
                 {
                     BinaryFormatter bf = new BinaryFormatter();
                     FileStream file = File.Create(persistentDataPath + "/lastArena");
-                    bf.Serialize(file, arena.waveCounter-1);
+                    bf.Serialize(file, arena.waveCounter);
                     file.Close();
                     // The first save creates the record; after that the record is overwritten only
                     // by a strictly higher wave.
@@ -173,7 +173,7 @@ public class GameOver : MonoBehaviour
                     {
                         BinaryFormatter bf1 = new BinaryFormatter();
                         FileStream file1 = File.Create(persistentDataPath + "/arenaRecord");
-                        bf1.Serialize(file1, arena.waveCounter-1);
+                        bf1.Serialize(file1, arena.waveCounter);
                         file1.Close();
                     }
                     else
@@ -183,11 +183,11 @@ public class GameOver : MonoBehaviour
                         FileStream file1 = File.Open(persistentDataPath + "/arenaRecord", FileMode.Open);
                         t = (int)bf1.Deserialize(file1);
                         file1.Close();
-                        if(arena.waveCounter-1>t)
+                        if(arena.waveCounter>t)
                         {
                             BinaryFormatter bf2 = new BinaryFormatter();
                             FileStream file2 = File.Create(persistentDataPath + "/arenaRecord");
-                            bf2.Serialize(file2, arena.waveCounter-1);
+                            bf2.Serialize(file2, arena.waveCounter);
                             file2.Close();
                         }
                     }
@@ -365,8 +365,8 @@ public class GameOver : MonoBehaviour
                         this.animator.SetBool("show", false);
                     }
                     diamondsText.text = diamondsCost.ToString();
-                    // A gem revive doubles the next gem price, e.g. 15 then 30, and writes it back
-                    // to GlobalControll so the price carries over.
+                    // A gem revive doubles the next gem price, e.g. 15 then 30, and doubles the
+                    // unscaled price in GlobalControll so the next level's Start scales that.
                     if (diamondsUsed)
                     {
                         reviveEffect.SetObject(player.transform.position);
@@ -374,7 +374,7 @@ public class GameOver : MonoBehaviour
                         diamondsCost = 2 * diamondsCost;
                         if (globalControll)
                         {
-                            globalControll.diamondsCost = diamondsCost;
+                            globalControll.diamondsCost = 2 * globalControll.diamondsCost;
                             globalControll.diamondsUsed = false;
                         }
                         diamondsUsed = false;

@@ -1733,7 +1733,7 @@ public class Player : MonoBehaviour
                 }
             }
 
-            if (message.show)
+            if (message.show && !die)
             {
                 message.show = false;
             }

@@ -510,8 +510,8 @@ public class SkillButton : MonoBehaviour
 				skillText.text = languageManager.GetText (340);
 				valueText.text = string.Empty;
 				if (globalControll.heavyAttack.level == 0) {
-					// Shown price uses ×4, so level 0 with levelCost 10 displays 40.
-					upgradeCost.text = ((int)(globalControll.heavyAttack.levelCost * ((globalControll.heavyAttack.level + 1) * 4))).ToString ();
+					// Shown price: ×3, as Upgrade charges; levelCost 10 at level 0 displays 30.
+					upgradeCost.text = ((int)(globalControll.heavyAttack.levelCost * ((globalControll.heavyAttack.level + 1) * 3))).ToString ();
 				} else {
 					valueBG.enabled = false;
 					skillShopButton.SetActive (false);
@@ -648,8 +648,7 @@ public class SkillButton : MonoBehaviour
 			}			
 		} else if (activeButton == 3) {
 			if (globalControll.playerLevel >= globalControll.heavyAttack.neededLevel) {
-				// The charge here is levelCost × (level + 1) × 3, while DoUpdate displays ×4, so
-				// at level 0 the player pays less than the shown price.
+				// The charge here is levelCost × (level + 1) × 3, the price DoUpdate displays.
 				if (globalControll.playerGold >= globalControll.heavyAttack.levelCost * ((globalControll.heavyAttack.level + 1) * 3)) {
 					globalControll.heavyAttack.active = true;
 				
