@@ -37,10 +37,10 @@ public class CowLevelStraw : MonoBehaviour {
 						break;
 					}
 				}
-			}
 			particles.SetActive(true);
 			boxCollider.enabled = false;
 			spriteRenderer.enabled = false;
+			}
 		}
 	}
 }

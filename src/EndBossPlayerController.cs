@@ -215,10 +215,10 @@ public class EndBossPlayerController : MonoBehaviour {
 						if (addPlauerHealth > 0) {
 							player.addHealthParticle.SetObject (transform.position);
 							player.addHealthParticle.transform.SetParent (transform);
-							player.health += (int)(float)globalControll.pet_1.level;
+							player.health += addPlauerHealth;
 							if (!damageTextGo.activeSelf) {
 								damageTextGo.SetActive (true);
-								damageText.SetText ((int)(float)globalControll.pet_1.level,false,false,false);
+								damageText.SetText (addPlauerHealth,false,false,false);
 							}
 						}
 					}
@@ -233,10 +233,10 @@ public class EndBossPlayerController : MonoBehaviour {
 						if (addPlauerHealth > 0) {
 							player.addHealthParticle.SetObject (transform.position);
 							player.addHealthParticle.transform.SetParent (transform);
-							player.health += (int)(float)globalControll.pet_2.level;
+							player.health += addPlauerHealth;
 							if (!damageTextGo.activeSelf) {
 								damageTextGo.SetActive (true);
-								damageText.SetText ((int)(float)globalControll.pet_2.level,false,false,false);
+								damageText.SetText (addPlauerHealth,false,false,false);
 							}
 						}
 					}
@@ -251,10 +251,10 @@ public class EndBossPlayerController : MonoBehaviour {
 						if (addPlauerHealth > 0) {
 							player.addHealthParticle.SetObject (transform.position);
 							player.addHealthParticle.transform.SetParent (transform);
-							player.health += (int)(float)globalControll.pet_3.level;
+							player.health += addPlauerHealth;
 							if (!damageTextGo.activeSelf) {
 								damageTextGo.SetActive (true);
-								damageText.SetText ((int)(float)globalControll.pet_3.level,false,false,false);
+								damageText.SetText (addPlauerHealth,false,false,false);
 							}
 						}
 					}
@@ -272,7 +272,7 @@ public class EndBossPlayerController : MonoBehaviour {
 					if (value2 > 100) {
 						value2 = 100;
 					}
-					critChange = Random.Range (value2, 100 + 1);
+					critChange = Random.Range ((int)value2, 100 + 1);
 				}
 
 				// Only a roll of exactly 100 counts as a critical hit, so a gap of 100 makes every

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A rock of the occtopus attack. While fall is set it drops from its start spot for fallTime
 /// seconds and then goes back up; the boss keeps setting fall for as long as the attack lasts.
-/// It hurts the player at most once until the boss clears hit for the next attack.
+/// It hurts the player at most once until the boss clears hit for the next attack. Once it lies
+/// still again it clears the player's occtoAttack, which holds back his own attacks.
 /// </summary>
 public class FallingBrick : MonoBehaviour {
 
@@ -16,6 +17,9 @@ public class FallingBrick : MonoBehaviour {
 
 	Vector3 startPos;
 	float timer;
+	// Updates in a row it has lain still; the boss sets fall again each frame while its attack
+	// holds, so two mean the attack is over.
+	int still;
 
 	void Start () {
 		startPos = transform.localPosition;
@@ -26,6 +30,7 @@ public class FallingBrick : MonoBehaviour {
 
 	void Update () {
 		if (fall) {
+			still = 0;
 			timer += Time.deltaTime;
 			transform.localPosition += Vector3.down * speed * Time.deltaTime;
 			if (timer > fallTime) {
@@ -33,6 +38,9 @@ public class FallingBrick : MonoBehaviour {
 				timer = 0;
 				fall = false;
 			}
+		} else if (++still > 1) {
+			// the boss's attack is over: the player's own attacks go on
+			player.occtoAttack = false;
 		}
 	}
 

@@ -153,10 +153,10 @@ public class FirstBossLockDoors : MonoBehaviour {
         }
         else if (state == STATE.state_3)
         {
-            // The timer is exactly 0 only on the first frame after state_2 resets it, so this
-            // message is set once. Later frames hold the timer at .1 while the message shows, so
-            // the equality check does not repeat it.
-            if (timer == 0)
+            // On the first frame after state_2 resets it the timer holds only that frame's time
+            // (the top of Update has added it), so this message is set once. Later frames hold
+            // the timer at .1 while the message shows, so the check does not repeat it.
+            if (timer <= Time.deltaTime && !message.show)
             {
                 if (languageManager)
                 {

@@ -109,6 +109,10 @@ public class GameController : MonoBehaviour {
 
 	private float abyssMessageTimer;
 	private bool abyssMsgSend;
+
+	// room growth watch: the rooms counted last tick and how long the count has not grown
+	private int lastRoomCount;
+	private float roomGrowthTimer;
 	// Use this for initialization
 	void Start () {
 
@@ -169,9 +173,8 @@ public class GameController : MonoBehaviour {
 											if (SceneManager.GetActiveScene ().name != "OcctoBoss") {
 												// The number of rooms to wait for grows with the
 												// dungeon number. Both DoUpdate paths wait until
-												// currentRooms reaches maxRooms, so a scene that
-												// never spawns that many rooms never places the gate
-												// or starts the theme.
+												// currentRooms reaches maxRooms; DoUpdate lowers
+												// maxRooms when the growth ends early.
 												maxRooms += globalControll.dungeonNumber;
 											}
 
@@ -316,8 +319,66 @@ public class GameController : MonoBehaviour {
 				}
 			}
 		}
+
+		// The octopus boss only marks its dungeon complete; its closing message opens the exit.
+		if (globalControll && globalControll.dungeonComplete && message && message.show && SceneManager.GetActiveScene ().name == "OcctoBoss") {
+			exitLevel = true;
+		}
+		// The level is left once its exit is open and no message is up: fade, then LeaveLevel.
+		if (exitLevel && globalControll && (!message || !message.show)) {
+			Fader fader = faderGo.GetComponent<Fader> ();
+			fader.fadeIn = false;
+			if (fader.faderColor.a >= 1f) {
+				LeaveLevel ();
+			}
+		}
 	}
+
+	/// <summary>
+	/// The next floor of the same dungeon (the first run goes FirstRun1_1, FirstRun1_2, hint_1), or
+	/// after the last floor, a boss, the cow level or the crack the run is over: the dungeon's marker
+	/// files, the exit flag as ExitGame sets it, and back to the town.
+	/// </summary>
+	void LeaveLevel () {
+		string sceneName = SceneManager.GetActiveScene ().name;
+		// the floor count dungeonLevel shows
+		int floors = globalControll.dungeonNumber == 1 ? 3 : globalControll.dungeonNumber / 2 + 2;
+		exitLevel = false;
+		if (sceneName == "FirstRun1_1" || sceneName == "FirstRun1_2" || (sceneName == "Dungeon" && !globalControll.crackDungeon && globalControll.dungeonLevel < floors)) {
+			globalControll.dungeonLevel++;
+			SceneManager.LoadScene (sceneName == "FirstRun1_1" ? "FirstRun1_2" : sceneName == "FirstRun1_2" ? "hint_1" : "Dungeon");
+			return;
+		}
+		if (sceneName == "OcctoBoss") {
+			File.Create (Application.persistentDataPath + "/occtoKilled").Dispose ();
+			globalControll.dungeonComplete = false;
+		} else if (globalControll.crackDungeon) {
+			File.Create (Application.persistentDataPath + "/crackDone").Dispose ();
+		} else if (sceneName == "Dungeon" || sceneName == "hint_1") {
+			// Dungeon_N unlocks the next dungeon; cleanedDungeon counts the dungeons cleared
+			File.Create (Application.persistentDataPath + "/Dungeon_" + globalControll.dungeonNumber).Dispose ();
+			cleanedCounter++;
+			BinaryFormatter bf = new BinaryFormatter ();
+			FileStream file = File.Create (Application.persistentDataPath + "/cleanedDungeon");
+			bf.Serialize (file, cleanedCounter);
+			file.Close ();
+		}
+		globalControll.exitArena = false;
+		globalControll.exitDungeon = sceneName != "CowLevel";
+		globalControll.exitCowLevel = sceneName == "CowLevel";
+		SceneManager.LoadScene ("NewMain");
+	}
+
 	private void DoUpdate(){
+		// Each room builds 0.1 s after it appears; when the newest rooms' doors all met rooms the
+		// growth ends below maxRooms, and the level goes on with the rooms there are.
+		if (currentRooms < maxRooms) {
+			roomGrowthTimer = currentRooms != lastRoomCount ? 0f : roomGrowthTimer + 0.02f;
+			lastRoomCount = currentRooms;
+			if (roomGrowthTimer > 0.5f) {
+				maxRooms = currentRooms;
+			}
+		}
 		if (SceneManager.GetActiveScene ().name != "Arena") {
 			// This waits 0.5 s after load, while placement below waits 0.3 s, so the gate and key
 			// normally exist before the level state is read.
@@ -472,7 +533,7 @@ public class GameController : MonoBehaviour {
 
 
 								if (globalControll) {
-									if (globalControll.dungeonNumber != 12) {
+									if (globalControll.dungeonNumber != 12 && globalControll.dungeonNumber != 15 && globalControll.dungeonNumber != 18) {
 										if (globalControll.dungeonNumber != 15) {
 											if (globalControll.dungeonNumber != 18) {
 												if (keySet == true && gateSet == true) {

@@ -456,6 +456,7 @@ public class OcctoBoss : MonoBehaviour
 						{
 							animator.SetBool("Move", false);
 							attack = false;
+							attackTimer = 0;
 						}
 					}
 				}

@@ -183,8 +183,7 @@ public class UpdateTimes : MonoBehaviour {
 					food = 5;		
 				}
 				foodText.text = food.ToString() + "/5";
-				// Blocks further refills until the elapsed time returns to zero, which happens
-				// right after the timestamp is reset below.
+				// Blocks further refills until the timestamp is reset below.
 				addFood = false;
 				SaveFood();
 			}
@@ -261,6 +260,9 @@ public class UpdateTimes : MonoBehaviour {
 			lastTimUpdateFood.seconds = System.DateTime.Now.Second;
 			
 			SaveFoodTime ();
+			// the next refill and the countdown below count from the new time
+			addFood = true;
+			lastTimUpdateDifferenceFood.differneceInSeconds = 0;
 		}
 		// Flipped to elapsed seconds for the countdown text.
 		lastTimUpdateDifferenceFood.differneceInSeconds = -lastTimUpdateDifferenceFood.differneceInSeconds;

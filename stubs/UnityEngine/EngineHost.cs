@@ -57,6 +57,16 @@ namespace UnityEngine
 			Input.ReleaseNext();
 			Frame();
 		}
+		// a finger down at one world point and lifted at another the next frame: a swipe (two frames run)
+		public static void Swipe(Vector2 from, Vector2 to)
+		{
+			SetMouseWorld(from);
+			Input.PressNext();
+			Frame();
+			SetMouseWorld(to);
+			Input.ReleaseNext();
+			Frame();
+		}
 		// GetKeyDown true for one frame (the frame run)
 		public static void PressKey(KeyCode key)
 		{
