@@ -10,50 +10,11 @@ using Xunit;
 /// The arena (the town's button and gate, the arena guy, the waves, the record both exits write)
 /// and the cow level (its entry, the straws, the boss cow's amulet, the talisman's bonus in town).
 /// </summary>
-public class ArenaTests : GameTest, IDisposable
+public class ArenaTests : LoggedTest
 {
-	// What the stand-in logs for exceptions the scripts throw inside Update and the like.
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter stdErr = Console.Error;
-
 	GlobalControll global;
 	Message message;
 	Fader fader;
-
-	public ArenaTests()
-	{
-		Console.SetError(errors);
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(stdErr);
-		Dispose();
-	}
-
-	static string TableText(int number)
-	{
-		string prefix = number + "\t";
-		return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Texts", "English.txt"))
-			.Single(line => line.StartsWith(prefix)).Substring(prefix.Length);
-	}
-
-	string Errors()
-	{
-		return errors.ToString();
-	}
-
-	static Text Label(string name)
-	{
-		return Add<Text>(name);
-	}
-
-	static GameObject Hidden(string name, GameObject parent = null)
-	{
-		GameObject go = Go(name, null, parent);
-		go.SetActive(false);
-		return go;
-	}
 
 	// An object the mouse can tap, at x.
 	static GameObject Tappable(string name, float x, string tag = null)
@@ -83,12 +44,6 @@ public class ArenaTests : GameTest, IDisposable
 	}
 
 	// A scene loaded; what the test builds after it belongs to that scene.
-	static void Scene(string name)
-	{
-		EngineHost.RegisterScene(name, () => { });
-		EngineHost.LoadScene(name);
-	}
-
 	// The game started anew on the same save folder.
 	void Restart()
 	{
@@ -114,7 +69,7 @@ public class ArenaTests : GameTest, IDisposable
 	public void AfterTheFourthDungeonTheArenaButtonIntroducesTheArenaOnceThenEntersBehindTheFade()
 	{
 		Touch("Dungeon_4");
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		OpenArena button = ArenaButton();
 		EngineHost.RunSeconds(2.6f);
@@ -140,7 +95,7 @@ public class ArenaTests : GameTest, IDisposable
 	[Fact]
 	public void TheArenaButtonStaysOffBeforeTheFourthDungeonAndItsIntroRunsOnlyOnce()
 	{
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		OpenArena button = ArenaButton();
 		EngineHost.RunSeconds(4f);
@@ -153,7 +108,7 @@ public class ArenaTests : GameTest, IDisposable
 		Touch("Dungeon_4");
 		Touch("firstArena");
 		Restart();
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		button = ArenaButton();
 		EngineHost.RunSeconds(4f);
@@ -194,7 +149,7 @@ public class ArenaTests : GameTest, IDisposable
 	public void TheArenaGateReadsTheRecordOpensOnTheFirstTapAndEntersOnTheNext()
 	{
 		WriteSave("arenaRecord", 6);
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		ArenaEntrance gate = Gate(Story(110f));
 		EngineHost.RunSeconds(1.1f);
@@ -218,7 +173,7 @@ public class ArenaTests : GameTest, IDisposable
 	[Fact]
 	public void TheArenaGateWaitsForTheStoryAndForTheMessageToClose()
 	{
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		StoryTeller story = Story(109.5f);
 		ArenaEntrance gate = Gate(story);
@@ -280,7 +235,7 @@ public class ArenaTests : GameTest, IDisposable
 	[Fact]
 	public void TheArenaGuyInvitesAFirstFightOrTellsTheWavesOfTheRecord()
 	{
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		StoryTeller story = Story(110f);
 		ArenaEntrance gate = Gate(story);
@@ -322,138 +277,25 @@ public class ArenaTests : GameTest, IDisposable
 	GameController gc;
 	AudioClip clip = new AudioClip("clip", 0.1f);
 
-	static PoolObject Pool(string name, string tag)
-	{
-		PoolObject pool = Add<PoolObject>(name, tag);
-		pool.child = Go(name + "Effect", null, pool.gameObject);
-		pool.transform.position = new Vector3(1000f, 1000f, 1000f);
-		pool.duration = 1f;
-		return pool;
-	}
-
-	static DamageText Popup(string name, GameObject parent)
-	{
-		GameObject go = Go(name, null, parent);
-		DamageText popup = go.AddComponent<DamageText>();
-		popup.text = go.AddComponent<Text>();
-		go.AddComponent<DisableAfterTime>().time = 0.5f;
-		go.SetActive(false);
-		return popup;
-	}
-
 	// The level: camera with the hero, GameController, the hero's and the enemies' pools.
 	Player Hero()
 	{
-		Camera cam = MakeCamera();
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		cam.orthographicSize = 2f;
-		cam.gameObject.AddComponent<AudioSource>();
-		CameraShake shake = cam.gameObject.AddComponent<CameraShake>();
-		shake.shakeAmount = 0.01f;
-		shake.fixedZ = -10f;
-		MoveCamera moveCamera = cam.gameObject.AddComponent<MoveCamera>();
-		moveCamera.speed = 5f;
+		MoveCamera moveCamera = CameraRig();
 
 		fader = MakeFader();
 		gc = Level();
 		gc.enemys = 0;
 
-		Pool("PlayerHit", "PlayerHit");
-		Pool("Swirl", "SwirlAttack").child.AddComponent<Animator>();
-		Pool("AddHealth", "AddHealth");
-		Pool("Crit", "Crit");
-		Add<PoolObjectsIndex>("PoolObjectsIndex", "PoolObjectsIndex");
-		Pool("Milk", "Milk").loot = true;
-		Pool("CritEnemy", "Crit_Enemy");
-		Pool("EnemyHit", "EnemyHit");
-		Pool("Buff", "Buff");
-
-		GameObject go = Go("Player", "Player", cam.gameObject);
-		go.transform.localPosition = new Vector3(0f, 0.2f, 10f);
-		go.transform.localScale = new Vector3(0.05f, 0.05f, 1f);
-		hero = go.AddComponent<Player>();
-		hero.animator = go.AddComponent<Animator>();
-		hero.bodySprite = Go("Body", null, go).AddComponent<SpriteRenderer>();
-		Go("shadow", null, go).AddComponent<SpriteRenderer>();
-		hero.boxCollider2D = go.AddComponent<BoxCollider2D>();
-		hero.boxCollider2D.size = new Vector2(6f, 10f);
-		hero.boxCollider2D.isTrigger = true;
-		hero.moveCamera = moveCamera;
-		hero.hitSounds = new[] { clip };
-		hero.hitClips = new[] { clip };
-		hero.damageClips = new[] { clip };
-		hero.weakenedSoundClip = clip;
-		hero.damageText = Popup("DamageText", go);
-		hero.damageTextGo = hero.damageText.gameObject;
-		hero.leftHand = new GameController.Weapon();
-		hero.rightHand = new GameController.Weapon();
-		hero.strenghtText = Label("Strength");
-		hero.agilityText = Label("Agility");
-		hero.agilityPlusText = Label("AgilityPlus");
-		hero.strenghtPlusText = Label("StrengthPlus");
-		hero.levelText = Label("Level");
-		hero.shieldCounterText = Label("ShieldCounter");
-		hero.debuffTimeText = Label("DebuffTime");
-		hero.debuffDiscription = Label("DebuffDiscription");
-		hero.shineGo = Hidden("Shine", go);
-		hero.shieldGo = Go("Shield", null, go);
-		Go("ShieldAnimation", null, hero.shieldGo).AddComponent<Animator>();
-		hero.debuffGO = Go("Debuff", null, go);
-		hero.poisonedGO = Hidden("Poisoned", hero.debuffGO);
-		hero.weakenedGO = Hidden("Weakened", hero.debuffGO);
-		hero.blurredGO = Hidden("Blurred", hero.debuffGO);
-		hero.quickTimeButton_1 = Hidden("QuickTimeButton1");
-		hero.quickTimeButton_2 = Hidden("QuickTimeButton2");
-		hero.quickTimeButton_3 = Hidden("QuickTimeButton3");
-		hero.quickTimeButton_4 = Hidden("QuickTimeButton4");
-		hero.quickHitTextGo = Hidden("QuickHit");
-		hero.quickMissTextGo = Hidden("QuickMiss");
-		hero.quickSumText = Label("QuickSum");
-		hero.quickSumTextGo = hero.quickSumText.gameObject;
+		HeroPools();
+		hero = MakeHero(moveCamera, clip);
 		return hero;
-	}
-
-	LootWindow LootWindow()
-	{
-		LootWindow lootWindow = Add<LootWindow>("LootWindow", "LootWindow");
-		lootWindow.animator = lootWindow.gameObject.AddComponent<Animator>();
-		lootWindow.message = message;
-		lootWindow.goldSoundClip = lootWindow.equipSoundClip = clip;
-		lootWindow.newBladeImage = Add<Image>("NewBlade", null, lootWindow.gameObject);
-		lootWindow.newGuardImage = Add<Image>("NewGuard", null, lootWindow.gameObject);
-		lootWindow.newHoldImage = Add<Image>("NewHold", null, lootWindow.gameObject);
-		lootWindow.currentBladeImage = Add<Image>("CurrentBlade", null, lootWindow.gameObject);
-		lootWindow.currentGuardImage = Add<Image>("CurrentGuard", null, lootWindow.gameObject);
-		lootWindow.currentHoldImage = Add<Image>("CurrentHold", null, lootWindow.gameObject);
-		lootWindow.newAgilityText = Add<Text>("NewAgility", null, lootWindow.gameObject);
-		lootWindow.newStrenghtText = Add<Text>("NewStrenght", null, lootWindow.gameObject);
-		lootWindow.currentAgilityText = Add<Text>("CurrentAgility", null, lootWindow.gameObject);
-		lootWindow.currentStrenghtText = Add<Text>("CurrentStrenght", null, lootWindow.gameObject);
-		return lootWindow;
 	}
 
 	// An enemy prefab as the arena holds it: body with collider under a root, attack point beside it.
 	GameObject EnemyPrefab(string name, GameObject holder)
 	{
 		GameObject root = Go(name + "Root", null, holder);
-		GameObject body = Go(name, "Enemy", root);
-		BoxCollider2D collider = body.AddComponent<BoxCollider2D>();
-		collider.size = new Vector2(0.4f, 0.4f);
-		collider.isTrigger = true;
-		Enemy enemy = body.AddComponent<Enemy>();
-		enemy.animator = body.AddComponent<Animator>();
-		enemy.attackPoint = Go("AttackPoint", null, root);
-		enemy.attackPoint.transform.localPosition = new Vector3(-0.3f, 0f, 0f);
-		enemy.healthBarRect = Go("HealthBar", null, root).AddComponent<RectTransform>();
-		enemy.healthBarRect.sizeDelta = new Vector2(100f, 10f);
-		enemy.hitText = Popup("HitText", root);
-		enemy.hitTextGo = enemy.hitText.gameObject;
-		enemy.skin = new SpriteRenderer[0];
-		enemy.clothes_1 = new SpriteRenderer[0];
-		enemy.clothes_2 = new SpriteRenderer[0];
-		enemy.color_1 = new Color[0];
-		enemy.damageClips = new[] { clip };
-		enemy.gruntSoundClips = new AudioClip[0];
+		MakeEnemy(name, root, -0.3f, clip);
 		return root;
 	}
 
@@ -487,7 +329,7 @@ public class ArenaTests : GameTest, IDisposable
 			MakeLanguage();
 			message = MakeMessage();
 			Hero();
-			LootWindow();
+			MakeLootWindow(message, clip);
 			arena = MakeArena(wave, spawnPoints);
 			if (more != null)
 				more(arena);
@@ -519,26 +361,6 @@ public class ArenaTests : GameTest, IDisposable
 		EngineHost.RunSeconds(0.2f);
 		EngineHost.Click(arenaGuy.gameObject);
 		return message.messageText.text;
-	}
-
-	// The defeat screen of the level.
-	GameOver Defeat()
-	{
-		GameOver over = Add<GameOver>("GameOver");
-		over.AdsRevive = Go("AdsRevive");
-		Go("Image", null, over.AdsRevive).AddComponent<Image>();
-		over.diamondReviveGo = Go("DiamondRevive");
-		Go("Gem", null, Go("Diamonds", null, over.diamondReviveGo)).AddComponent<Image>();
-		over.reviveCountDown = Add<ReviveCountDown>("ReviveCountDown");
-		over.reviveCountDown.counterText = Label("ReviveCounter");
-		over.diamondsText = Label("DiamondsText");
-		over.exitButton = Go("ExitButton");
-		over.animator = over.gameObject.AddComponent<Animator>();
-		over.fader = fader;
-		over.gameController = gc;
-		over.healSound = clip;
-		Pool("ReviveEffect", "ReviveEffect");
-		return over;
 	}
 
 	// The enemies of the wave, by their slots.
@@ -718,7 +540,7 @@ public class ArenaTests : GameTest, IDisposable
 		GameOver over = null;
 		ArenaScene(10, 0, arena =>
 		{
-			over = Defeat();
+			over = MakeDefeat(fader, gc, clip);
 			over.arena = arena;
 		});
 		EngineHost.RunSeconds(0.5f);
@@ -757,7 +579,7 @@ public class ArenaTests : GameTest, IDisposable
 	{
 		// the file the picked-up milk can writes (PoolObject)
 		Touch("milkcan");
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		global.playerLevel = 12;
 		global.dungeonNumber = 3;
@@ -778,7 +600,7 @@ public class ArenaTests : GameTest, IDisposable
 	[Fact]
 	public void TheCowEntryAndTheTalismanBonusFollowTheirFiles()
 	{
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		global.playerLevel = 13;
 		EnterCowLevel entry = CowEntry();
@@ -791,7 +613,7 @@ public class ArenaTests : GameTest, IDisposable
 		Touch("milkcan");
 		Touch("cowTalisman");
 		Restart();
-		Scene("NewMain");
+		Load("NewMain");
 		Persistent();
 		global.playerLevel = 13;
 		entry = CowEntry();
@@ -806,7 +628,7 @@ public class ArenaTests : GameTest, IDisposable
 	// the pools by their tags.
 	Player CowLevel()
 	{
-		Scene("CowLevel");
+		Load("CowLevel");
 		Persistent();
 		Player player = Add<Player>("Player", "Player", Camera.main.gameObject);
 		player.enabled = false;
@@ -822,15 +644,6 @@ public class ArenaTests : GameTest, IDisposable
 		Pooled("Loot_1", "Loot").loot = true;
 		Pooled("Loot_2", "Loot").loot = true;
 		return player;
-	}
-
-	static PoolObject Pooled(string name, string tag)
-	{
-		PoolObject pooled = Add<PoolObject>(name, tag);
-		pooled.duration = 1f;
-		pooled.transform.position = new Vector3(1000f, 1000f, 1000f);
-		pooled.child = Hidden(name + "Child", pooled.gameObject);
-		return pooled;
 	}
 
 	CowLevelStraw Straw(Player player, float x)
@@ -880,11 +693,7 @@ public class ArenaTests : GameTest, IDisposable
 	// The level's GameController, with a cow still about.
 	GameController Level()
 	{
-		GameController gc = Add<GameController>("GameController", "GameController");
-		gc.weapons = new GameController.Weapon[0];
-		gc.leftHand = new GameController.Weapon();
-		gc.rightHand = new GameController.Weapon();
-		gc.goldText = Label("Gold");
+		GameController gc = MakeGameController();
 		gc.gemsText = Label("Gems");
 		gc.faderGo = fader.gameObject;
 		gc.enemys = 1;

@@ -13,41 +13,14 @@ using Xunit;
 /// the hero as its child, the GameController and the pools the hero and the enemies look up, and
 /// the fight's own objects.
 /// </summary>
-public class BossTests : GameTest, IDisposable
+public class BossTests : LoggedTest
 {
-	// What the stand-in logs for exceptions the scripts throw inside Update and the like.
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter stdErr = Console.Error;
-
 	GlobalControll global;
 	Message message;
 	GameController gc;
 	MoveCamera moveCamera;
 	Player hero;
 	AudioClip clip;
-
-	public BossTests()
-	{
-		Console.SetError(errors);
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(stdErr);
-		Dispose();
-	}
-
-	string Errors()
-	{
-		return errors.ToString();
-	}
-
-	static string TableText(int number)
-	{
-		string prefix = number + "\t";
-		return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Texts", "English.txt"))
-			.Single(line => line.StartsWith(prefix)).Substring(prefix.Length);
-	}
 
 	// ---- the parts every boss scene holds
 
@@ -80,37 +53,6 @@ public class BossTests : GameTest, IDisposable
 		return go;
 	}
 
-	static PoolObject Pool(string name, string tag)
-	{
-		PoolObject pool = Add<PoolObject>(name, tag);
-		pool.child = Go(name + "Effect", null, pool.gameObject);
-		pool.transform.position = new Vector3(1000f, 1000f, 1000f);
-		pool.duration = 1f;
-		return pool;
-	}
-
-	static Text Label(string name)
-	{
-		return Add<Text>(name);
-	}
-
-	static GameObject Hidden(string name, GameObject parent = null)
-	{
-		GameObject go = Go(name, null, parent);
-		go.SetActive(false);
-		return go;
-	}
-
-	static DamageText Popup(string name, GameObject parent)
-	{
-		GameObject go = Go(name, null, parent);
-		DamageText popup = go.AddComponent<DamageText>();
-		popup.text = go.AddComponent<Text>();
-		go.AddComponent<DisableAfterTime>().time = 0.5f;
-		go.SetActive(false);
-		return popup;
-	}
-
 	// A trigger box of the given size.
 	static BoxCollider2D Box(GameObject go, float w, float h)
 	{
@@ -124,83 +66,23 @@ public class BossTests : GameTest, IDisposable
 	// as the camera's child.
 	Camera Rig()
 	{
-		Camera cam = MakeCamera();
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		cam.orthographicSize = 2f;
-		cam.gameObject.AddComponent<AudioSource>();
-		CameraShake shake = cam.gameObject.AddComponent<CameraShake>();
-		shake.shakeAmount = 0.01f;
-		shake.fixedZ = -10f;
-		moveCamera = cam.gameObject.AddComponent<MoveCamera>();
-		moveCamera.speed = 5f;
+		moveCamera = CameraRig();
+		Camera cam = moveCamera.GetComponent<Camera>();
 		moveCamera.footSteps = clip;
 
-		gc = Add<GameController>("GameController", "GameController");
-		gc.weapons = new GameController.Weapon[0];
-		gc.leftHand = new GameController.Weapon();
-		gc.rightHand = new GameController.Weapon();
-		gc.goldText = Label("Gold");
+		gc = MakeGameController();
 		gc.bossFight = true;
 
-		Pool("PlayerHit", "PlayerHit");
-		PoolObject swirl = Pool("Swirl", "SwirlAttack");
-		swirl.child.AddComponent<Animator>();
-		Pool("AddHealth", "AddHealth");
-		Pool("Crit", "Crit");
-		Add<PoolObjectsIndex>("PoolObjectsIndex", "PoolObjectsIndex");
-		Pool("Milk", "Milk").loot = true;
-		Pool("CritEnemy", "Crit_Enemy");
-		Pool("EnemyHit", "EnemyHit");
-		Pool("Buff", "Buff");
+		HeroPools();
 		Add<MapHandler>("Map", "Map").mapGo = Go("MapPanel");
 		GameObject.FindGameObjectWithTag("Map").GetComponent<MapHandler>().mapObjects = Go("MapObjects");
 		// closed; MoveCamera only reads isOpen
 		Add<LootWindow>("LootWindow", "LootWindow").enabled = false;
 
-		GameObject go = Go("Player", "Player", cam.gameObject);
-		go.transform.localPosition = new Vector3(0f, 0.1f, 10f);
-		go.transform.localScale = new Vector3(0.05f, 0.05f, 1f);
-		hero = go.AddComponent<Player>();
-		hero.animator = go.AddComponent<Animator>();
-		hero.bodySprite = Go("Body", null, go).AddComponent<SpriteRenderer>();
-		Go("shadow", null, go).AddComponent<SpriteRenderer>();
-		hero.boxCollider2D = go.AddComponent<BoxCollider2D>();
-		hero.boxCollider2D.size = new Vector2(6f, 10f);
-		hero.boxCollider2D.isTrigger = true;
-		hero.moveCamera = moveCamera;
+		hero = MakeHero(moveCamera, clip, 0.1f);
+		GameObject go = hero.gameObject;
 		moveCamera.player = hero;
 		moveCamera.gameController = gc;
-		hero.hitSounds = new[] { clip };
-		hero.hitClips = new[] { clip };
-		hero.damageClips = new[] { clip };
-		hero.weakenedSoundClip = clip;
-		hero.damageText = Popup("DamageText", go);
-		hero.damageTextGo = hero.damageText.gameObject;
-		hero.leftHand = new GameController.Weapon();
-		hero.rightHand = new GameController.Weapon();
-		hero.strenghtText = Label("Strength");
-		hero.agilityText = Label("Agility");
-		hero.agilityPlusText = Label("AgilityPlus");
-		hero.strenghtPlusText = Label("StrengthPlus");
-		hero.levelText = Label("Level");
-		hero.shieldCounterText = Label("ShieldCounter");
-		hero.debuffTimeText = Label("DebuffTime");
-		hero.debuffDiscription = Label("DebuffDiscription");
-		hero.shineGo = Hidden("Shine", go);
-		hero.shieldGo = Go("Shield", null, go);
-		Go("ShieldAnimation", null, hero.shieldGo).AddComponent<Animator>();
-		hero.debuffGO = Go("Debuff", null, go);
-		hero.poisonedGO = Hidden("Poisoned", hero.debuffGO);
-		hero.weakenedGO = Hidden("Weakened", hero.debuffGO);
-		hero.blurredGO = Hidden("Blurred", hero.debuffGO);
-		hero.quickTimeButton_1 = Hidden("QuickTimeButton1");
-		hero.quickTimeButton_2 = Hidden("QuickTimeButton2");
-		hero.quickTimeButton_3 = Hidden("QuickTimeButton3");
-		hero.quickTimeButton_4 = Hidden("QuickTimeButton4");
-		hero.quickHitTextGo = Hidden("QuickHit");
-		hero.quickMissTextGo = Hidden("QuickMiss");
-		hero.quickSumText = Label("QuickSum");
-		hero.quickSumTextGo = hero.quickSumText.gameObject;
 		// the body the axes, bricks and chains strike
 		Box(Part("PlayerBody", go, 0f, 0f, "PlayerBodyHitDetection"), 4f, 8f);
 		return cam;
@@ -227,21 +109,9 @@ public class BossTests : GameTest, IDisposable
 		GameObject root = Go(name + "Root");
 		root.transform.position = new Vector3(at.x, at.y, 0f);
 		if (parent != null) root.transform.SetParent(parent.transform, true);
-		GameObject body = Part(name, root, 0f, 0f, "Enemy");
-		Box(body, 0.4f, 0.4f);
-		Enemy enemy = body.AddComponent<Enemy>();
-		enemy.animator = body.AddComponent<Animator>();
-		enemy.attackPoint = Part("AttackPoint", root, 0.3f);
-		enemy.healthBarRect = Part("HealthBar", root).AddComponent<RectTransform>();
-		enemy.healthBarRect.sizeDelta = new Vector2(100f, 10f);
-		enemy.hitText = Popup("HitText", root);
-		enemy.hitTextGo = enemy.hitText.gameObject;
-		enemy.skin = new SpriteRenderer[0];
-		enemy.clothes_1 = new SpriteRenderer[0];
-		enemy.clothes_2 = new SpriteRenderer[0];
-		enemy.color_1 = new Color[0];
-		enemy.damageClips = new[] { clip };
-		enemy.gruntSoundClips = new AudioClip[0];
+		Enemy enemy = MakeEnemy(name, root, 0.3f, clip);
+		// the bar on the root's point
+		enemy.healthBarRect.localPosition = Vector3.zero;
 		return enemy;
 	}
 
@@ -507,30 +377,6 @@ public class BossTests : GameTest, IDisposable
 		Transform t = Go(name).transform;
 		t.position = new Vector3(x, y, 0f);
 		return t;
-	}
-
-	// The skill bar of the HUD (InGameSkills).
-	InGameSkills SkillBar()
-	{
-		InGameSkills bar = Add<InGameSkills>("InGameSkills");
-		bar.skillButtons = Go("SkillButtons");
-		bar.dark_1 = Add<Image>("Dark1");
-		bar.dark_2 = Add<Image>("Dark2");
-		bar.dark_3 = Add<Image>("Dark3");
-		bar.dark_4 = Add<Image>("Dark4");
-		bar.sandClock_1 = Add<Image>("SandClock1");
-		bar.sandClock_2 = Add<Image>("SandClock2");
-		bar.sandClock_3 = Add<Image>("SandClock3");
-		bar.sandClock_4 = Add<Image>("SandClock4");
-		bar.counter_1 = Label("Counter1");
-		bar.counter_2 = Label("Counter2");
-		bar.counter_3 = Label("Counter3");
-		bar.counter_4 = Label("Counter4");
-		bar.level_1 = Label("Level1");
-		bar.level_2 = Label("Level2");
-		bar.level_3 = Label("Level3");
-		bar.level_4 = Label("Level4");
-		return bar;
 	}
 
 	static void Skill(GlobalControll.Skill skill, float power, int coolDown)
@@ -1011,13 +857,7 @@ public class BossTests : GameTest, IDisposable
 			hero.fatBoss = true;
 			Box(cam.gameObject, 0.2f, 0.2f);
 			gc.faderGo = MakeFader().gameObject;
-			runes = Add<DoorRunes>("DoorRunes");
-			runes.rune_1_SpriteRendere = Add<SpriteRenderer>("Rune1");
-			runes.rune_2_SpriteRendere = Add<SpriteRenderer>("Rune2");
-			runes.rune_3_SpriteRendere = Add<SpriteRenderer>("Rune3");
-			runes.rune_1_activated_Sprite = new Sprite("rune1_on");
-			runes.rune_2_activated_Sprite = new Sprite("rune2_on");
-			runes.rune_3_activated_Sprite = new Sprite("rune3_on");
+			runes = MakeDoorRunes("DoorRunes");
 			moveCamera.doorRunes = runes;
 			moveCamera.doorCheckers = Part("DoorCheckers", cam.gameObject);
 			moveCamera.doorCheckerUp = Checker(moveCamera.doorCheckers, "DoorCheckerUp", 0f, 1.2f);

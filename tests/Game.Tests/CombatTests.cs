@@ -12,41 +12,13 @@ using Xunit;
 /// pools the hero and the enemies look up by tag, and the enemies (body with collider under a root
 /// that moves, attack point beside it).
 /// </summary>
-public class CombatTests : GameTest, IDisposable
+public class CombatTests : LoggedTest
 {
-	// What the stand-in logs for exceptions the scripts throw inside Update and the like.
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter stdErr = Console.Error;
-
 	GlobalControll global;
 	GameController gc;
 	Player hero;
 	Fader fader;
 	AudioClip clip;
-
-	public CombatTests()
-	{
-		Console.SetError(errors);
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(stdErr);
-		Dispose();
-	}
-
-	static string TableText(int number)
-	{
-		string prefix = number + "\t";
-		return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Texts", "English.txt"))
-			.Single(line => line.StartsWith(prefix)).Substring(prefix.Length);
-	}
-
-	void Scene(string name)
-	{
-		EngineHost.RegisterScene(name, () => { });
-		EngineHost.LoadScene(name);
-	}
 
 	// The persistent objects and the run: a hero of level 1, strength 3, agility 0, 50 health.
 	void Run(int dungeonNumber)
@@ -63,115 +35,21 @@ public class CombatTests : GameTest, IDisposable
 		global.playerStats.hlt = 50;
 	}
 
-	static PoolObject Pool(string name, string tag)
-	{
-		PoolObject pool = Add<PoolObject>(name, tag);
-		pool.child = Go(name + "Effect", null, pool.gameObject);
-		pool.transform.position = new Vector3(1000f, 1000f, 1000f);
-		pool.duration = 1f;
-		return pool;
-	}
-
-	static Text Label(string name)
-	{
-		return Add<Text>(name);
-	}
-
-	static GameObject Hidden(string name, GameObject parent = null)
-	{
-		GameObject go = Go(name, null, parent);
-		go.SetActive(false);
-		return go;
-	}
-
-	static DamageText Popup(string name, GameObject parent)
-	{
-		GameObject go = Go(name, null, parent);
-		DamageText popup = go.AddComponent<DamageText>();
-		popup.text = go.AddComponent<Text>();
-		go.AddComponent<DisableAfterTime>().time = 0.5f;
-		go.SetActive(false);
-		return popup;
-	}
-
 	// The level: camera with the hero, GameController, the hero's and the enemies' pools.
 	Player Hero()
 	{
-		Camera cam = MakeCamera();
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		cam.orthographicSize = 2f;
-		cam.gameObject.AddComponent<AudioSource>();
-		CameraShake shake = cam.gameObject.AddComponent<CameraShake>();
-		shake.shakeAmount = 0.01f;
-		shake.fixedZ = -10f;
-		MoveCamera moveCamera = cam.gameObject.AddComponent<MoveCamera>();
-		moveCamera.speed = 5f;
+		MoveCamera moveCamera = CameraRig();
 
-		gc = Add<GameController>("GameController", "GameController");
+		gc = MakeGameController();
 		// one room and no boxes: the controller waits for no rooms (room counting, gate and key
 		// are the dungeon's job)
 		gc.bossFight = true;
-		gc.weapons = new GameController.Weapon[0];
-		gc.leftHand = new GameController.Weapon();
-		gc.rightHand = new GameController.Weapon();
-		gc.goldText = Label("Gold");
 		gc.gemsText = Label("Gems");
 		fader = MakeFader();
 		gc.faderGo = fader.gameObject;
 
-		Pool("PlayerHit", "PlayerHit");
-		PoolObject swirl = Pool("Swirl", "SwirlAttack");
-		swirl.child.AddComponent<Animator>();
-		Pool("AddHealth", "AddHealth");
-		Pool("Crit", "Crit");
-		Add<PoolObjectsIndex>("PoolObjectsIndex", "PoolObjectsIndex");
-		Pool("Milk", "Milk").loot = true;
-		Pool("CritEnemy", "Crit_Enemy");
-		Pool("EnemyHit", "EnemyHit");
-		Pool("Buff", "Buff");
-
-		GameObject go = Go("Player", "Player", cam.gameObject);
-		go.transform.localPosition = new Vector3(0f, 0.2f, 10f);
-		go.transform.localScale = new Vector3(0.05f, 0.05f, 1f);
-		hero = go.AddComponent<Player>();
-		hero.animator = go.AddComponent<Animator>();
-		hero.bodySprite = Go("Body", null, go).AddComponent<SpriteRenderer>();
-		Go("shadow", null, go).AddComponent<SpriteRenderer>();
-		hero.boxCollider2D = go.AddComponent<BoxCollider2D>();
-		hero.boxCollider2D.size = new Vector2(6f, 10f);
-		hero.boxCollider2D.isTrigger = true;
-		hero.moveCamera = moveCamera;
-		hero.hitSounds = new[] { clip };
-		hero.hitClips = new[] { clip };
-		hero.damageClips = new[] { clip };
-		hero.weakenedSoundClip = clip;
-		hero.damageText = Popup("DamageText", go);
-		hero.damageTextGo = hero.damageText.gameObject;
-		hero.leftHand = new GameController.Weapon();
-		hero.rightHand = new GameController.Weapon();
-		hero.strenghtText = Label("Strength");
-		hero.agilityText = Label("Agility");
-		hero.agilityPlusText = Label("AgilityPlus");
-		hero.strenghtPlusText = Label("StrengthPlus");
-		hero.levelText = Label("Level");
-		hero.shieldCounterText = Label("ShieldCounter");
-		hero.debuffTimeText = Label("DebuffTime");
-		hero.debuffDiscription = Label("DebuffDiscription");
-		hero.shineGo = Hidden("Shine", go);
-		hero.shieldGo = Go("Shield", null, go);
-		Go("ShieldAnimation", null, hero.shieldGo).AddComponent<Animator>();
-		hero.debuffGO = Go("Debuff", null, go);
-		hero.poisonedGO = Hidden("Poisoned", hero.debuffGO);
-		hero.weakenedGO = Hidden("Weakened", hero.debuffGO);
-		hero.blurredGO = Hidden("Blurred", hero.debuffGO);
-		hero.quickTimeButton_1 = Hidden("QuickTimeButton1");
-		hero.quickTimeButton_2 = Hidden("QuickTimeButton2");
-		hero.quickTimeButton_3 = Hidden("QuickTimeButton3");
-		hero.quickTimeButton_4 = Hidden("QuickTimeButton4");
-		hero.quickHitTextGo = Hidden("QuickHit");
-		hero.quickMissTextGo = Hidden("QuickMiss");
-		hero.quickSumText = Label("QuickSum");
-		hero.quickSumTextGo = hero.quickSumText.gameObject;
+		HeroPools();
+		hero = MakeHero(moveCamera, clip);
 		return hero;
 	}
 
@@ -180,25 +58,7 @@ public class CombatTests : GameTest, IDisposable
 	{
 		GameObject root = Go(name + "Root");
 		root.transform.position = new Vector3(x, 0.2f, 0f);
-		GameObject body = Go(name, "Enemy", root);
-		body.transform.localPosition = Vector3.zero;
-		BoxCollider2D collider = body.AddComponent<BoxCollider2D>();
-		collider.size = new Vector2(0.4f, 0.4f);
-		collider.isTrigger = true;
-		Enemy enemy = body.AddComponent<Enemy>();
-		enemy.animator = body.AddComponent<Animator>();
-		enemy.attackPoint = Go("AttackPoint", null, root);
-		enemy.attackPoint.transform.localPosition = new Vector3(0.3f, 0f, 0f);
-		enemy.healthBarRect = Go("HealthBar", null, root).AddComponent<RectTransform>();
-		enemy.healthBarRect.sizeDelta = new Vector2(100f, 10f);
-		enemy.hitText = Popup("HitText", root);
-		enemy.hitTextGo = enemy.hitText.gameObject;
-		enemy.skin = new SpriteRenderer[0];
-		enemy.clothes_1 = new SpriteRenderer[0];
-		enemy.clothes_2 = new SpriteRenderer[0];
-		enemy.color_1 = new Color[0];
-		enemy.damageClips = new[] { clip };
-		enemy.gruntSoundClips = new AudioClip[0];
+		Enemy enemy = MakeEnemy(name, root, 0.3f, clip);
 		gc.enemys++;
 		return enemy;
 	}
@@ -228,17 +88,12 @@ public class CombatTests : GameTest, IDisposable
 		return arena;
 	}
 
-	string Errors()
-	{
-		return errors.ToString();
-	}
-
 	[Fact]
 	public void TapOnAnEnemyStrikesItTakesTheCounterThroughTheShieldAndWalksBack()
 	{
 		Touch("firstRunDone");
 		Touch("first_weapon_info");
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(6);
 		global.autoBattle = false;
 		global.weaponStrenght = 1;
@@ -280,7 +135,7 @@ public class CombatTests : GameTest, IDisposable
 	[Fact]
 	public void AutoBattleFightsOnUntilTheEnemyDiesThenCountsTheKill()
 	{
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(1);
 		Hero();
 		Enemy enemy = Foe("Zombie", 1f);
@@ -318,7 +173,7 @@ public class CombatTests : GameTest, IDisposable
 	{
 		Touch("firstRunDone");
 		Touch("first_weapon_info");
-		Scene("Arena");
+		Load("Arena");
 		Run(3);
 		Hero();
 		MakeArena(4);
@@ -347,7 +202,7 @@ public class CombatTests : GameTest, IDisposable
 	[Fact]
 	public void EnemiesStrikeWithinReachAndShootFromRangeThroughBullet()
 	{
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(2);
 		global.dungeonLevel = 3;
 		Hero();
@@ -393,37 +248,13 @@ public class CombatTests : GameTest, IDisposable
 		Assert.True(Errors() == "", Errors());
 	}
 
-	// The skill bar of the level (InGameSkills), as the HUD holds it.
-	InGameSkills SkillBar()
-	{
-		InGameSkills bar = Add<InGameSkills>("InGameSkills");
-		bar.skillButtons = Go("SkillButtons");
-		bar.dark_1 = Add<Image>("Dark1");
-		bar.dark_2 = Add<Image>("Dark2");
-		bar.dark_3 = Add<Image>("Dark3");
-		bar.dark_4 = Add<Image>("Dark4");
-		bar.sandClock_1 = Add<Image>("SandClock1");
-		bar.sandClock_2 = Add<Image>("SandClock2");
-		bar.sandClock_3 = Add<Image>("SandClock3");
-		bar.sandClock_4 = Add<Image>("SandClock4");
-		bar.counter_1 = Label("Counter1");
-		bar.counter_2 = Label("Counter2");
-		bar.counter_3 = Label("Counter3");
-		bar.counter_4 = Label("Counter4");
-		bar.level_1 = Label("Level1");
-		bar.level_2 = Label("Level2");
-		bar.level_3 = Label("Level3");
-		bar.level_4 = Label("Level4");
-		return bar;
-	}
-
 	[Fact]
 	public void SwirlTakesItsPowerOnceFromTheEnemiesInReachAndCoolsDown()
 	{
 		Touch("firstRunDone");
 		Touch("first_weapon_info");
 		Touch("churchman");
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(6);
 		global.autoBattle = false;
 		global.swirlAttack.level = 1;
@@ -468,7 +299,7 @@ public class CombatTests : GameTest, IDisposable
 	{
 		Touch("firstRunDone");
 		Touch("first_weapon_info");
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(4);
 		global.autoBattle = false;
 		global.playerStrenght = 1;
@@ -509,7 +340,7 @@ public class CombatTests : GameTest, IDisposable
 	[Fact]
 	public void AilmentCarriedIntoTheFirstTwoDungeonsWaitsForTheExplanation()
 	{
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(2);
 		global.debuff = GlobalControll.DEBUFF.poisoned;
 		global.debuffTime = 3;
@@ -528,7 +359,7 @@ public class CombatTests : GameTest, IDisposable
 		Touch("firstRunDone");
 		Touch("first_weapon_info");
 		Touch("first_debuff");
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(4);
 		global.autoBattle = false;
 		global.playerStrenght = 7;
@@ -566,7 +397,7 @@ public class CombatTests : GameTest, IDisposable
 	{
 		Touch("firstRunDone");
 		Touch("first_debuff");
-		Scene("Arena");
+		Load("Arena");
 		Run(1);
 		global.autoBattle = false;
 		global.playerAgility = 9;
@@ -599,7 +430,7 @@ public class CombatTests : GameTest, IDisposable
 		pet.level = 2;
 		WriteSave("pet_1.xml", pet);
 		WriteSave("followingPet", 1);
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(3);
 		global.autoBattle = false;
 		global.playerLevel = 8;
@@ -623,7 +454,7 @@ public class CombatTests : GameTest, IDisposable
 	public void GodsHammerKillsTheEnemiesNearbyAndOpensTheExitOncePerRun()
 	{
 		Touch("churchman");
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(1);
 		global.heavyAttack.level = 1;
 		global.heavyAttack.active = true;
@@ -672,7 +503,7 @@ public class CombatTests : GameTest, IDisposable
 	public void HealGivesItsShareOfMaxHealthOncePerRunAndShieldTakesTheHitsFirst()
 	{
 		Touch("churchman");
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(1);
 		global.playerHealth = 20;
 		global.heal.level = 1;
@@ -864,27 +695,6 @@ public class CombatTests : GameTest, IDisposable
 		Assert.True(Errors() == "", Errors());
 	}
 
-	// The defeat screen of the level.
-	GameOver Defeat()
-	{
-		GameOver over = Add<GameOver>("GameOver");
-		over.AdsRevive = Go("AdsRevive");
-		Go("Image", null, over.AdsRevive).AddComponent<Image>();
-		over.diamondReviveGo = Go("DiamondRevive");
-		GameObject gems = Go("Diamonds", null, over.diamondReviveGo);
-		Go("Gem", null, gems).AddComponent<Image>();
-		over.reviveCountDown = Add<ReviveCountDown>("ReviveCountDown");
-		over.reviveCountDown.counterText = Label("ReviveCounter");
-		over.diamondsText = Label("DiamondsText");
-		over.exitButton = Go("ExitButton");
-		over.animator = over.gameObject.AddComponent<Animator>();
-		over.fader = fader;
-		over.gameController = gc;
-		over.healSound = clip;
-		Pool("ReviveEffect", "ReviveEffect");
-		return over;
-	}
-
 	// The level as a scene: each load builds it anew; GlobalControll stays.
 	GameOver LevelWithDefeat(string scene, int dungeonNumber, int wave = 0)
 	{
@@ -895,7 +705,7 @@ public class CombatTests : GameTest, IDisposable
 			MakeLanguage();
 			MakeMessage();
 			Hero();
-			over = Defeat();
+			over = MakeDefeat(fader, gc, clip);
 			if (wave > 0)
 				over.arena = MakeArena(wave);
 		});
@@ -907,11 +717,11 @@ public class CombatTests : GameTest, IDisposable
 	[Fact]
 	public void FirstRunDefeatRevivesTheHeroAfterItsMessage()
 	{
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(1);
 		global.playerHealth = 1;
 		Hero();
-		GameOver over = Defeat();
+		GameOver over = MakeDefeat(fader, gc, clip);
 		Enemy enemy = Foe("Zombie", 0.6f);
 		Message message = GameObject.FindGameObjectWithTag("Message").GetComponent<Message>();
 		EngineHost.RunFrames(2);
@@ -1078,7 +888,7 @@ public class CombatTests : GameTest, IDisposable
 	[Fact]
 	public void SwingingAxeHitsTheHeroBodyThroughTheShieldEachTimeItSwingsIn()
 	{
-		Scene("Dungeon");
+		Load("Dungeon");
 		Run(1);
 		global.activePlayerShieldPower = 4;
 		Hero();
@@ -1157,7 +967,7 @@ public class CombatTests : GameTest, IDisposable
 	[Fact]
 	public void BloodMonsterLatchesOnTheHeroAndDiesAfterTenTaps()
 	{
-		Scene("EndBoss");
+		Load("EndBoss");
 		Run(1);
 		Hero();
 		// the end boss fight's scripts, read for their state only

@@ -81,8 +81,7 @@ public class DungeonTests : GameTest
 			Assert.Equal(3, entry.updateTimes.food);
 			Assert.Equal(dungeon, global.dungeonNumber);
 			Assert.Equal("ENTERING THE DUNGEON...", entry.fader.text.text);
-			using (var reader = new BinaryReader(File.OpenRead(PathOf("Dungeon_" + dungeon + "_type"))))
-				Assert.Equal(reader.ReadInt32(), (int)global.dungeonMonsterType);
+			Assert.Equal(SavedInt("Dungeon_" + dungeon + "_type"), (int)global.dungeonMonsterType);
 			EngineHost.RunSeconds(1.5f);
 			Assert.Equal(scene, SceneManager.GetActiveScene().name);
 			Assert.Equal(scene.EndsWith("Boss"), global.boss);
@@ -654,13 +653,7 @@ public class DungeonTests : GameTest
 	{
 		Touch("Rune_1");
 		Touch("Rune_3");
-		DoorRunes runes = Add<DoorRunes>("Door");
-		runes.rune_1_SpriteRendere = Add<SpriteRenderer>("Rune1");
-		runes.rune_2_SpriteRendere = Add<SpriteRenderer>("Rune2");
-		runes.rune_3_SpriteRendere = Add<SpriteRenderer>("Rune3");
-		runes.rune_1_activated_Sprite = new Sprite("rune1_on");
-		runes.rune_2_activated_Sprite = new Sprite("rune2_on");
-		runes.rune_3_activated_Sprite = new Sprite("rune3_on");
+		DoorRunes runes = MakeDoorRunes("Door");
 
 		EngineHost.RunSeconds(0.2f);
 
@@ -845,22 +838,6 @@ public class DungeonTests : GameTest
 		return entry;
 	}
 
-	// The food, login and quest timers, with the time records the Inspector holds.
-	static UpdateTimes MakeUpdateTimes(int foodTimerInSeconds)
-	{
-		UpdateTimes times = Add<UpdateTimes>("UpdateTimes");
-		times.foodText = Add<Text>("FoodText");
-		times.foodCountingText = Add<Text>("FoodCounting");
-		times.foodTimerInSeconds = foodTimerInSeconds;
-		times.lastTimUpdateFood = new UpdateTimes.LASTTIMEUPDATE();
-		times.lastTimUpdateLogIn = new UpdateTimes.LASTTIMEUPDATE();
-		times.lastTimUpdateQuests = new UpdateTimes.LASTTIMEUPDATE();
-		times.lastTimUpdateDifferenceFood = new UpdateTimes.LASTTIMEUPDATEDIFFERENCE();
-		times.lastTimUpdateDifferenceLogIn = new UpdateTimes.LASTTIMEUPDATEDIFFERENCE();
-		times.lastTimUpdateDifferenceQuests = new UpdateTimes.LASTTIMEUPDATEDIFFERENCE();
-		return times;
-	}
-
 	static DungeonButtons MakeDungeonButton(int number, HandleMenus handleMenus)
 	{
 		DungeonButtons button = Add<DungeonButtons>("Dungeon_" + number);
@@ -1011,11 +988,7 @@ public class DungeonTests : GameTest
 	GameController BuildPlainLevel()
 	{
 		MakeCamera();
-		GameController gc = Add<GameController>("GameController", "GameController");
-		gc.goldText = Add<Text>("Gold");
-		gc.weapons = new GameController.Weapon[0];
-		gc.leftHand = new GameController.Weapon();
-		gc.rightHand = new GameController.Weapon();
+		GameController gc = MakeGameController();
 		gc.objects = new GameObject[0];
 		gc.enemys = 1;
 		gc.faderGo = MakeFader().gameObject;
@@ -1057,11 +1030,7 @@ public class DungeonTests : GameTest
 		MakeCamera();
 		GameObject prefabs = Go("Prefabs");
 		prefabs.SetActive(false);
-		GameController gc = Add<GameController>("GameController", "GameController");
-		gc.goldText = Add<Text>("Gold");
-		gc.weapons = new GameController.Weapon[0];
-		gc.leftHand = new GameController.Weapon();
-		gc.rightHand = new GameController.Weapon();
+		GameController gc = MakeGameController();
 		gc.objects = new GameObject[0];
 		gc.maxRooms = maxRooms;
 		gc.currentRooms = 1;

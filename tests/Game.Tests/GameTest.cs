@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// Base of every test: a fresh world, a fresh save folder, and the persistent objects of the Init
 /// scene (GlobalControll, Language, Message, Fader) made the way the scene would make them.
 /// </summary>
-public abstract class GameTest : IDisposable
+public abstract partial class GameTest : IDisposable
 {
 	protected readonly string SaveDir;
 

@@ -47,7 +47,7 @@ public class LootTests : GameTest
 		map.enabled = false;
 		room = Add<DungeonRoom>("Room");
 		room.enabled = false;
-		window = MakeLootWindow();
+		window = MakeLootWindow(message, Clip());
 		pools = MakePools(20, gems);
 
 		// prefabs wait under an inactive root, as assets do outside the scene
@@ -59,25 +59,6 @@ public class LootTests : GameTest
 		enemyPrefabs = Enumerable.Range(0, 6).Select(i => Go("Enemy_" + i, null, prefabs)).ToArray();
 		foreach (string target in new[] { "HealTarget", "PoisonTarget", "BlurredTarget", "WeakenedTarget" })
 			Go(target).transform.position = new Vector3(3f, 3f, 0f);
-	}
-
-	LootWindow MakeLootWindow()
-	{
-		LootWindow lootWindow = Add<LootWindow>("LootWindow", "LootWindow");
-		lootWindow.animator = lootWindow.gameObject.AddComponent<Animator>();
-		lootWindow.message = message;
-		lootWindow.goldSoundClip = lootWindow.equipSoundClip = Clip();
-		lootWindow.newBladeImage = Add<Image>("NewBlade", null, lootWindow.gameObject);
-		lootWindow.newGuardImage = Add<Image>("NewGuard", null, lootWindow.gameObject);
-		lootWindow.newHoldImage = Add<Image>("NewHold", null, lootWindow.gameObject);
-		lootWindow.currentBladeImage = Add<Image>("CurrentBlade", null, lootWindow.gameObject);
-		lootWindow.currentGuardImage = Add<Image>("CurrentGuard", null, lootWindow.gameObject);
-		lootWindow.currentHoldImage = Add<Image>("CurrentHold", null, lootWindow.gameObject);
-		lootWindow.newAgilityText = Add<Text>("NewAgility", null, lootWindow.gameObject);
-		lootWindow.newStrenghtText = Add<Text>("NewStrenght", null, lootWindow.gameObject);
-		lootWindow.currentAgilityText = Add<Text>("CurrentAgility", null, lootWindow.gameObject);
-		lootWindow.currentStrenghtText = Add<Text>("CurrentStrenght", null, lootWindow.gameObject);
-		return lootWindow;
 	}
 
 	// The pools by their tags; PoolObjectsIndex collects them at start.
@@ -112,17 +93,6 @@ public class LootTests : GameTest
 	static AudioClip Clip()
 	{
 		return new AudioClip("sound", 0.5f);
-	}
-
-	static PoolObject Pooled(string name, string tag, bool loot, GameObject root)
-	{
-		PoolObject pooled = Add<PoolObject>(name, tag, root);
-		pooled.loot = loot;
-		pooled.duration = 1f;
-		pooled.transform.position = new Vector3(1000f, 1000f, 1000f);
-		pooled.child = Go(name + "Child", null, pooled.gameObject);
-		pooled.child.SetActive(false);
-		return pooled;
 	}
 
 	// An "Object" spot as the room prefab holds it.
@@ -175,12 +145,6 @@ public class LootTests : GameTest
 	{
 		player.transform.position = spot.transform.position + new Vector3(0.5f, 0f, 0f);
 		EngineHost.Click(spot.gameObject);
-	}
-
-	static int SavedInt(string path)
-	{
-		using (System.IO.BinaryReader reader = new System.IO.BinaryReader(System.IO.File.OpenRead(path)))
-			return reader.ReadInt32();
 	}
 
 	int SavedField(string file, string field)
@@ -485,7 +449,7 @@ public class LootTests : GameTest
 				Assert.Equal("Kill the monsters first!", message.messageText.text);
 			message.CloseMessage();
 		}
-		Assert.Equal(2, SavedInt(PathOf("mustKillInfoCount")));
+		Assert.Equal(2, SavedInt("mustKillInfoCount"));
 		Assert.True(key);
 
 		player.nearEnemy = false;
@@ -523,7 +487,7 @@ public class LootTests : GameTest
 				Assert.Equal("Your bag is full! A bigger bag holds more potions.", message.messageText.text);
 			message.CloseMessage();
 		}
-		Assert.Equal(2, SavedInt(PathOf("backBagCount")));
+		Assert.Equal(2, SavedInt("backBagCount"));
 		Assert.True(potions[1]);
 		Assert.Equal(5, global.healCounter);
 	}

@@ -609,7 +609,7 @@ public class QuestTests : GameTest
 			MakeGlobal();
 			MakePool();
 			manager = Add<SignInButtonsManager>("SignInButtonsManager");
-			manager.updateTimes = MakeTimes();
+			manager.updateTimes = MakeUpdateTimes(600, "Food", "FoodCount");
 			manager.signInButtonsGo = Go("SignInButtons");
 			manager.buttons = new SignInButton[days];
 			for (int d = 1; d <= days; d++) {
@@ -636,7 +636,7 @@ public class QuestTests : GameTest
 	static UpdateTimes Times()
 	{
 		UpdateTimes times = null;
-		EngineHost.RegisterScene("NewMain", () => times = MakeTimes());
+		EngineHost.RegisterScene("NewMain", () => times = MakeUpdateTimes(600, "Food", "FoodCount"));
 		EngineHost.LoadScene("NewMain");
 		return times;
 	}
@@ -680,7 +680,7 @@ public class QuestTests : GameTest
 			scripts.SetActive(false);
 			StoryTeller st = Add<StoryTeller>("StoryTeller", "StoryTeller");
 			town.storyTeller = st;
-			st.updateTimes = MakeTimes();
+			st.updateTimes = MakeUpdateTimes(600, "Food", "FoodCount");
 			st.message = town.message;
 			st.fastTravel = Add<FastTravel>("FastTravel", null, scripts);
 			FastTravel travel = st.fastTravel;
@@ -751,21 +751,6 @@ public class QuestTests : GameTest
 		return new UpdateTimes.LASTTIMEUPDATE { year = t.Year, month = t.Month, day = t.Day, hours = t.Hour, minutes = t.Minute, seconds = t.Second };
 	}
 
-	static UpdateTimes MakeTimes()
-	{
-		UpdateTimes times = Add<UpdateTimes>("UpdateTimes");
-		times.foodText = Go("Food").AddComponent<Text>();
-		times.foodCountingText = Go("FoodCount").AddComponent<Text>();
-		times.foodTimerInSeconds = 600;
-		times.lastTimUpdateFood = new UpdateTimes.LASTTIMEUPDATE();
-		times.lastTimUpdateLogIn = new UpdateTimes.LASTTIMEUPDATE();
-		times.lastTimUpdateQuests = new UpdateTimes.LASTTIMEUPDATE();
-		times.lastTimUpdateDifferenceFood = new UpdateTimes.LASTTIMEUPDATEDIFFERENCE();
-		times.lastTimUpdateDifferenceLogIn = new UpdateTimes.LASTTIMEUPDATEDIFFERENCE();
-		times.lastTimUpdateDifferenceQuests = new UpdateTimes.LASTTIMEUPDATEDIFFERENCE();
-		return times;
-	}
-
 	// the pooled coin and gem effects of the town
 	static void MakePool()
 	{
@@ -792,7 +777,7 @@ public class QuestTests : GameTest
 			MakeLanguage();
 			MakeMessage();
 			MakePool();
-			UpdateTimes times = MakeTimes();
+			UpdateTimes times = MakeUpdateTimes(600, "Food", "FoodCount");
 			GameObject hud = Go("QuestHud");
 			hud.SetActive(false);
 			for (int n = 0; n < 3; n++) {

@@ -8,14 +8,6 @@ using Xunit;
 
 public class StartTests : GameTest
 {
-	// the line of the English table, read from the file shipped beside the game
-	static string TableText(int number)
-	{
-		string prefix = number + "\t";
-		return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Texts", "English.txt"))
-			.Single(line => line.StartsWith(prefix)).Substring(prefix.Length);
-	}
-
 	[Fact]
 	public void ExitGameQuestionAcceptedLeavesTheRunForTheTown()
 	{

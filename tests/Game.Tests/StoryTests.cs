@@ -13,28 +13,8 @@ using Xunit;
 /// marker files, the main chain from a fresh save and from later markers, the side chains; and the
 /// tutorial pieces (InjuredKnight, Plate, Shovel/TreassureDigging, BookOfMnsters).
 /// </summary>
-public class StoryTests : GameTest, IDisposable
+public class StoryTests : LoggedTest
 {
-	// Scripts' exceptions are logged, not thrown: each test reads what was logged.
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter oldError = Console.Error;
-
-	public StoryTests()
-	{
-		Console.SetError(errors);
-	}
-
-	public new void Dispose()
-	{
-		Console.SetError(oldError);
-		base.Dispose();
-	}
-
-	void NoErrors()
-	{
-		Assert.Equal("", errors.ToString());
-	}
-
 	// ---- restoring progress
 
 	[Fact]
@@ -1132,12 +1112,6 @@ public class StoryTests : GameTest, IDisposable
 		NoErrors();
 	}
 
-	static void Load(string scene, Action build)
-	{
-		EngineHost.RegisterScene(scene, build);
-		EngineHost.LoadScene(scene);
-	}
-
 	// a tap after the message's half second
 	static void TapAt(Vector2 world)
 	{
@@ -1178,20 +1152,9 @@ public class StoryTests : GameTest, IDisposable
 
 	// ---- the village scene
 
-	// what the story and the town's scripts look up, wired as the scene's Inspector would
-	class Village
+	// NewMain as the story needs it
+	class Village : NewMain
 	{
-		public GlobalControll global;
-		public SelectLanguage language;
-		public Message message;
-		public Fader fader;
-		public StoryTeller story;
-		public Camera camera;
-		public PlayerMenuMovement player;
-		public SimpleJoystick joystick;
-		public OptionsScreen options;
-		public HandleMenus menus;
-		public FastTravel travel;
 		public CharacterWindow window;
 		public Dictionary<string, GameObject> npcs = new Dictionary<string, GameObject>();
 	}
@@ -1206,25 +1169,18 @@ public class StoryTests : GameTest, IDisposable
 	Village LoadVillage(Action<Village> more = null)
 	{
 		Village v = null;
-		EngineHost.RegisterScene("NewMain", () =>
+		Load("NewMain", () =>
 		{
 			v = BuildVillage();
 			more?.Invoke(v);
 		});
-		EngineHost.LoadScene("NewMain");
 		return v;
 	}
 
 	static Village BuildVillage()
 	{
 		Village v = new Village();
-		// GlobalControll outlives a scene change
-		GameObject global = GameObject.FindGameObjectWithTag("GlobalControll");
-		v.global = global ? global.GetComponent<GlobalControll>() : MakeGlobal();
-		v.language = MakeLanguage();
-		v.message = MakeMessage();
-		v.fader = MakeFader();
-		v.fader.faderColor = new Color(0f, 0f, 0f, 0f);
+		v.MakePersistent(false);
 		StoryTeller s = v.story = Add<StoryTeller>("StoryTeller", "StoryTeller");
 
 		// the map player moves with the camera; the body child shows and faces
@@ -1234,72 +1190,19 @@ public class StoryTests : GameTest, IDisposable
 		v.camera.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
 		// the camera's intro animation
 		s.camIntroAnim = v.camera.gameObject.AddComponent<Animator>();
-		PlayerMenuMovement p = v.player = v.camera.gameObject.AddComponent<PlayerMenuMovement>();
-		Animator walk = Add<Animator>("Player", null, v.camera.gameObject);
-		v.joystick = Add<SimpleJoystick>("Joystick");
-		p.joystickGo = v.joystick.gameObject;
-		p.joyStick = v.joystick;
-		p.moveDust = Add<ParticleSystem>("MoveDust", null, v.camera.gameObject);
-		p.footSteps = Add<AudioSource>("FootSteps", null, v.camera.gameObject);
-		p.bodySprite = walk.gameObject.AddComponent<SpriteRenderer>();
-		p.UIbodySprite = Add<SpriteRenderer>("UIBody");
-		p.playerMoveSpeed = 2f;
-		p.cameraTransform = v.camera.transform;
-		p.playerTransform = walk.transform;
-		p.animator = walk;
-		p.message = v.message;
-		p.storyTeller = s;
-		p.fader = v.fader;
-
-		v.options = Add<OptionsScreen>("Options");
-		v.options.gearMove = new AudioClip("gear", 0.5f);
-		v.options.cklickClip = new AudioClip("click", 0.1f);
-		v.options.storyTeller = s;
-		v.options.message = v.message;
-		v.options.player = p;
-		v.options.check_1_GO = Go("VibrateCheck", null, v.options.gameObject);
-		v.options.check_2_GO = Go("BattleCheck", null, v.options.gameObject);
-		v.options.check_3_GO = Go("BloomCheck", null, v.options.gameObject);
-		v.options.screenGo = new[] { Go("TopButtons") };
-		p.optionsScreen = v.options;
+		PlayerMenuMovement p = v.player = MakeMapPlayer(v.camera, v.message, s, v.fader);
+		v.joystick = p.joyStick;
+		v.options = MakeOptions(p);
 
 		// the travel button: a point per place, each with its sparkle
-		FastTravel t = v.travel = Add<FastTravel>("TravelButton");
-		t.travelGo = Go("TravelPoints");
-		t.player = p;
+		FastTravel t = v.travel = MakeTravel(p);
 		t.arrow = Go("TravelArrow");
 		t.OldManGo = Point("OldMan"); t.dungeonGo = Point("Dungeon"); t.arenaGo = Point("Arena");
 		t.pedoGo = Point("Pedo"); t.priestGo = Point("Priest"); t.bestGo = Point("Best");
 		t.fatherGo = Point("Father"); t.bankGo = Point("Bank"); t.smithGo = Point("Smith");
 
-		HandleMenus m = v.menus = Add<HandleMenus>("HandleMenus");
-		m.optionsScreenGo = v.options.gameObject;
-		m.player = p;
-		m.message = v.message;
-		m.storyTeller = s;
-		m.fastTravel = t;
-		m.uiQuestPos = Add<UIQuestPossition>("QuestList");
-		m.dungeonsGo = Go("DungeonsPanel");
-		m.questsGo = Go("QuestsPanel");
-		m.characterGo = Go("CharacterPanel");
-		m.shopGo = Go("BankPanel");
-		foreach (GameObject panel in new[] { m.dungeonsGo, m.questsGo, m.characterGo, m.shopGo })
-			panel.SetActive(false);
-		m.bankGuy = Go("BankGuyInside");
-		m.closedSign = Go("ClosedSign");
-		m.ecOn = Go("ExchangeOn");
-		m.ecOff = Go("ExchangeOff");
-		m.questSign = Go("QuestSign");
-		p.handleMenus = m;
-
-		CharacterWindow w = v.window = Add<CharacterWindow>("CharacterWindow", "CharacterWindow");
-		w.handleMenus = m;
-		w.buttonIntroGo = Go("CharButtonIntro");
-		w.playerTrans = v.camera.transform;
-		w.priestTrans = Go("PriestSpot").transform;
-		w.shopTrans = Go("ShopSpot").transform;
-		w.smithTrans = Go("SmithSpot").transform;
-		w.fatherTrans = Go("FatherSpot").transform;
+		HandleMenus m = v.menus = MakeMenus(p, t, "BankGuyInside");
+		CharacterWindow w = v.window = MakeCharacterWindow(m, v.camera.transform);
 		w.potionsGo = Go("Potions");
 		w.potionsAddGo = Go("PotionsAdd");
 		w.skillsShopGo = Go("SkillsShop");

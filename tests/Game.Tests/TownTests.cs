@@ -11,28 +11,8 @@ using Xunit;
 /// The town (NewMain): walking, NPC hover and taps, the panels, the HUD, level-up, the options,
 /// the ambience scripts and the dev tools, on a NewMain scene each test builds.
 /// </summary>
-public class TownTests : GameTest, IDisposable
+public class TownTests : LoggedTest
 {
-	// Scripts' exceptions are logged, not thrown: each test reads what was logged.
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter oldError = Console.Error;
-
-	public TownTests()
-	{
-		Console.SetError(errors);
-	}
-
-	public new void Dispose()
-	{
-		Console.SetError(oldError);
-		base.Dispose();
-	}
-
-	void NoErrors()
-	{
-		Assert.Equal("", errors.ToString());
-	}
-
 	// ---- walking
 
 	[Fact]
@@ -489,7 +469,7 @@ public class TownTests : GameTest, IDisposable
 		BuyDiamondsInGame diamonds = null;
 		Credits credits = null;
 		OpenTwitter twitter = null;
-		Load(() =>
+		Load("NewMain", () =>
 		{
 			MakeCamera();
 			showDungeons = Add<ShowDungeons>("DungeonsSign");
@@ -600,7 +580,7 @@ public class TownTests : GameTest, IDisposable
 	{
 		Touch("there");
 		GameObject hiddenIfThere = null, hiddenIfMissing = null, shownIfThere = null, androidOnly = null;
-		Load(() =>
+		Load("NewMain", () =>
 		{
 			Add<CreateFile>("Maker").fileName = "made";
 			hiddenIfThere = Add<DisableIfFileExists>("A").gameObject;
@@ -623,7 +603,7 @@ public class TownTests : GameTest, IDisposable
 		Assert.False(shownIfThere.activeSelf);
 
 		EngineHost.Platform = RuntimePlatform.IPhonePlayer;
-		Load(() => androidOnly = Add<DisableIfNotAndroid>("D").gameObject);
+		Load("NewMain", () => androidOnly = Add<DisableIfNotAndroid>("D").gameObject);
 		Assert.False(androidOnly.activeSelf);
 		NoErrors();
 	}
@@ -864,7 +844,7 @@ public class TownTests : GameTest, IDisposable
 		CariageTrigger carriage = null;
 		SelectLanguage language = null;
 		Message message = null;
-		Load(() =>
+		Load("NewMain", () =>
 		{
 			GlobalControll global = MakeGlobal();
 			global.dungeonNumber = 11;
@@ -958,7 +938,7 @@ public class TownTests : GameTest, IDisposable
 		NightCycle night = null;
 		overworldRune[] runes = new overworldRune[3];
 		DateTime before = DateTime.Now;
-		Load(() =>
+		Load("NewMain", () =>
 		{
 			night = Add<NightCycle>("Night");
 			night.night = Add<Image>("NightImage");
@@ -1023,7 +1003,7 @@ public class TownTests : GameTest, IDisposable
 
 		// gone after its time; the knight's damage text after one second whatever its time
 		DisableAfterTime text = null, knightText = null;
-		Load(() =>
+		Load("NewMain", () =>
 		{
 			text = Add<DisableAfterTime>("DamageText");
 			text.time = 0.5f;
@@ -1062,7 +1042,7 @@ public class TownTests : GameTest, IDisposable
 		DEVSHOWDATE date = null;
 		DEVCoinTarget coins = null;
 		DEVTopPos top = null;
-		Load(() =>
+		Load("NewMain", () =>
 		{
 			MakeCamera().transform.position = new Vector3(0f, 0f, -10f);
 			// the level's controller: only its flags are read here
@@ -1110,38 +1090,20 @@ public class TownTests : GameTest, IDisposable
 
 	// ---- the town scene
 
-	// what the town's scripts look up, wired as the scene's Inspector would
-	class Town
+	// NewMain as the town's jobs need it
+	class Town : NewMain
 	{
-		public GlobalControll global;
-		public SelectLanguage language;
-		public Message message;
-		public Fader fader;
-		public StoryTeller story;
-		public Camera camera;
-		public PlayerMenuMovement player;
 		public Transform body;
 		public Animator walk;
-		public SimpleJoystick joystick;
-		public OptionsScreen options;
 		public GameObject[] checks;
-		public HandleMenus menus;
-		public FastTravel travel;
 		public GameObject dungeonsGo, questsGo, characterGo, shopGo;
-	}
-
-	// a NewMain scene of the objects build makes
-	static void Load(Action build)
-	{
-		EngineHost.RegisterScene("NewMain", build);
-		EngineHost.LoadScene("NewMain");
 	}
 
 	// the town; dark: the fader starts black and fades in, as after a scene change
 	Town LoadTown(Action<Town> more = null, bool dark = false)
 	{
 		Town t = null;
-		Load(() =>
+		Load("NewMain", () =>
 		{
 			t = BuildTown(dark);
 			more?.Invoke(t);
@@ -1152,14 +1114,7 @@ public class TownTests : GameTest, IDisposable
 	static Town BuildTown(bool dark)
 	{
 		Town t = new Town();
-		// GlobalControll outlives a scene change
-		GameObject global = GameObject.FindGameObjectWithTag("GlobalControll");
-		t.global = global ? global.GetComponent<GlobalControll>() : MakeGlobal();
-		t.language = MakeLanguage();
-		t.message = MakeMessage();
-		t.fader = MakeFader();
-		if (!dark)
-			t.fader.faderColor = new Color(0f, 0f, 0f, 0f);
+		t.MakePersistent(dark);
 		// the story's own run is not part of these jobs: the tests set its flags
 		t.story = Add<StoryTeller>("StoryTeller", "StoryTeller");
 		t.story.enabled = false;
@@ -1170,73 +1125,22 @@ public class TownTests : GameTest, IDisposable
 		t.camera = MakeCamera();
 		t.camera.transform.position = new Vector3(0f, 0f, -10f);
 		t.camera.gameObject.AddComponent<AudioListener>();
-		t.player = t.camera.gameObject.AddComponent<PlayerMenuMovement>();
-		t.walk = Add<Animator>("Player", null, t.camera.gameObject);
+		PlayerMenuMovement p = t.player = MakeMapPlayer(t.camera, t.message, t.story, t.fader);
+		t.walk = p.animator;
 		t.body = t.walk.transform;
-		t.joystick = Add<SimpleJoystick>("Joystick");
-		PlayerMenuMovement p = t.player;
-		p.joystickGo = t.joystick.gameObject;
-		p.joyStick = t.joystick;
-		p.moveDust = Add<ParticleSystem>("MoveDust", null, t.camera.gameObject);
-		p.footSteps = Add<AudioSource>("FootSteps", null, t.camera.gameObject);
+		t.joystick = p.joyStick;
 		p.footSteps.clip = new AudioClip("steps", 1f);
 		p.footSteps.loop = true;
-		p.bodySprite = t.body.gameObject.AddComponent<SpriteRenderer>();
-		p.UIbodySprite = Add<SpriteRenderer>("UIBody");
-		p.playerMoveSpeed = 2f;
-		p.cameraTransform = t.camera.transform;
-		p.playerTransform = t.body;
-		p.animator = t.walk;
-		p.message = t.message;
-		p.storyTeller = t.story;
-		p.fader = t.fader;
 
-		t.options = Add<OptionsScreen>("Options");
-		t.options.gearMove = new AudioClip("gear", 0.5f);
-		t.options.cklickClip = new AudioClip("click", 0.1f);
-		t.options.storyTeller = t.story;
-		t.options.message = t.message;
-		t.options.player = p;
-		t.checks = new[] { Go("VibrateCheck", null, t.options.gameObject), Go("BattleCheck", null, t.options.gameObject), Go("BloomCheck", null, t.options.gameObject) };
-		t.options.check_1_GO = t.checks[0];
-		t.options.check_2_GO = t.checks[1];
-		t.options.check_3_GO = t.checks[2];
-		t.options.screenGo = new[] { Go("TopButtons") };
-		p.optionsScreen = t.options;
-
-		t.travel = Add<FastTravel>("TravelButton");
-		t.travel.travelGo = Go("TravelPoints");
-		t.travel.player = p;
-
-		t.menus = Add<HandleMenus>("HandleMenus");
-		HandleMenus m = t.menus;
-		m.optionsScreenGo = t.options.gameObject;
-		m.player = p;
-		m.message = t.message;
-		m.storyTeller = t.story;
-		m.fastTravel = t.travel;
-		m.uiQuestPos = Add<UIQuestPossition>("QuestList");
-		m.dungeonsGo = t.dungeonsGo = Go("DungeonsPanel");
-		m.questsGo = t.questsGo = Go("QuestsPanel");
-		m.characterGo = t.characterGo = Go("CharacterPanel");
-		m.shopGo = t.shopGo = Go("BankPanel");
-		foreach (GameObject panel in new[] { t.dungeonsGo, t.questsGo, t.characterGo, t.shopGo })
-			panel.SetActive(false);
-		m.bankGuy = Go("BankGuy");
-		m.closedSign = Go("ClosedSign");
-		m.ecOn = Go("ExchangeOn");
-		m.ecOff = Go("ExchangeOff");
-		m.questSign = Go("QuestSign");
-		p.handleMenus = m;
-
-		CharacterWindow window = Add<CharacterWindow>("CharacterWindow", "CharacterWindow");
-		window.handleMenus = m;
-		window.buttonIntroGo = Go("CharButtonIntro");
-		window.playerTrans = t.camera.transform;
-		window.priestTrans = Go("PriestSpot").transform;
-		window.shopTrans = Go("ShopSpot").transform;
-		window.smithTrans = Go("SmithSpot").transform;
-		window.fatherTrans = Go("FatherSpot").transform;
+		t.options = MakeOptions(p);
+		t.checks = new[] { t.options.check_1_GO, t.options.check_2_GO, t.options.check_3_GO };
+		t.travel = MakeTravel(p);
+		HandleMenus m = t.menus = MakeMenus(p, t.travel, "BankGuy");
+		t.dungeonsGo = m.dungeonsGo;
+		t.questsGo = m.questsGo;
+		t.characterGo = m.characterGo;
+		t.shopGo = m.shopGo;
+		MakeCharacterWindow(m, t.camera.transform);
 		return t;
 	}
 }
