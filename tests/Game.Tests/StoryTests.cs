@@ -424,6 +424,84 @@ public class StoryTests : LoggedTest
 		NoErrors();
 	}
 
+	[Fact]
+	public void ASwampFightWonBringsTheVillageBackAndTheGuardsThanks()
+	{
+		foreach (string marker in new[] { "petDone", "FatKilled" })
+			Touch(marker);
+		Village v = LoadVillage(village =>
+		{
+			Swamp(village);
+			// the clock on its panel, running from the cannon fight on, here for six seconds
+			village.story.swampCounter.transform.SetParent(village.story.swampTimerGO.transform);
+			village.story.swampCounter.time = 6f;
+			// the monsters come up well below the guards, and wake before they reach them
+			foreach (Transform spawn in village.story.swampMonsterSpawnPoint)
+				spawn.position += new Vector3(0f, -3f, 0f);
+			village.story.swampThemeGO.AddComponent<AudioSource>();
+			village.story.swampTheme = village.story.swampThemeGO.GetComponent<AudioSource>();
+		});
+		StoryTeller s = v.story;
+		Said(v, 135);
+		Tap(v);
+		EngineHost.RunSeconds(23f);
+		Said(v, 136);
+		Tap(v);
+		Said(v, 415);
+		Tap(v);
+		EngineHost.RunSeconds(4f);
+		EngineHost.Click(v.npcs["SwampGuard"]);
+		foreach (int line in new[] { 412, 413, 414 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		EngineHost.Click(v.npcs["PlayerCannon"]);
+		Said(v, 418);
+		Tap(v);
+		Until(() => s.storyStep == 163f, 15f, () => s.storyStep + "");
+		// the clock runs out; a blast on every monster that came up
+		Until(() => s.swampCounter.time <= 0f, 10f);
+		Assert.True(s.spawnedSwampMonsters.Count > 0);
+		Assert.False(s.swampDone);
+		foreach (SwampMonster monster in s.spawnedSwampMonsters)
+		{
+			BoxCollider2D blast = Add<BoxCollider2D>("Blast", "ExploBarrel");
+			blast.isTrigger = true;
+			blast.transform.position = monster.transform.position;
+		}
+		// (a monster still coming up out of the mud is not hit)
+		Until(() => s.spawnedSwampMonsters.All(m => m.dead), 5f, () => string.Join(",", s.spawnedSwampMonsters.Select(m => m.wakeUp + "/" + m.transform.position)));
+		EngineHost.Frame();
+		Assert.True(s.swampDone);
+		// won: the swamp camera back to the village's, the village as it was
+		Until(() => s.storyStep == 173f, 20f, () => s.storyStep + " " + s.swampCam.transform.position + " " + s.swampCam.orthographicSize);
+		Assert.False(s.swampFailed);
+		Assert.False(s.swampFightGuard.All(g => g.die));
+		Assert.Same(s.MainCamGO, Camera.main.gameObject);
+		Assert.False(s.swampCamGO.activeSelf || s.swampThemeGO.activeSelf);
+		Assert.True(s.mainTheme.activeSelf);
+		Assert.True(s.smithGo.activeSelf && s.father.activeSelf && s.shopGo.activeSelf && s.loginGo.activeSelf);
+		Assert.True(v.window.charButtonActive && v.travel.travelEnabled && s.cryptActive);
+		Assert.False(s.lockPlayer);
+		EngineHost.RunSeconds(1f);
+		Assert.True(s.swampGuardArrow.activeSelf);
+		EngineHost.Click(v.npcs["SwampGuard"]);
+		Assert.False(s.swampGuardArrow.activeSelf);
+		foreach (int line in new[] { 421, 422, 423, 424, 425, 427, 516 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		Until(() => s.storyStep == 200f, 3f);
+		Assert.True(Saved("swampDone") && Saved("swampAttackDone"));
+		Assert.False(Saved("swampFailed"));
+		Assert.True(s.arenaEntrance.arenaEnable);
+		EngineHost.Frame();
+		Assert.True(s.elderArrow.activeSelf);
+		NoErrors();
+	}
+
 	// the swamp: the cameras, the guards and their monsters, the cannon's aim and clock, the fuse
 	// and the place the player flees to
 	static void Swamp(Village v)
@@ -573,6 +651,547 @@ public class StoryTests : LoggedTest
 		guard.zombie_3 = s.fightingZombie[2];
 		guard.zombie_4 = s.fightingZombie[3];
 		return guard;
+	}
+
+	[Fact]
+	public void AfterTheSecondDungeonTheElderRollsTheQuestsAndShowsTheBoard()
+	{
+		Touch("food_Intro");
+		Touch("Dungeon_2");
+		GameObject oldMan = null;
+		Village v = LoadVillage(village =>
+		{
+			oldMan = Npc(village, "OldMan", 3f);
+			village.story.oldManTrans = oldMan.transform;
+			QuestBoard(village);
+		});
+		StoryTeller s = v.story;
+		// a level 5 player: the rolled amounts and rewards are at least one
+		v.global.playerLevel = 5;
+		Said(v, 38);
+		Assert.True(s.elderArrow.activeSelf);
+		Tap(v);
+		EngineHost.Click(oldMan);
+		Said(v, 39);
+		Assert.True(s.lockPlayer);
+		Assert.False(Saved("Quest1.xml"));
+		Tap(v);
+		// every quest rolled and saved before the board is shown
+		Said(v, 40);
+		Assert.True(new[] { "Quest1.xml", "Quest2.xml", "Quest3.xml" }.All(Saved));
+		Assert.True(s.quests.All(q => q.reward > 0 && q.requirementAmount > 0 && q.rewardText.text == q.reward.ToString()));
+		Assert.True(s.questsActive && s.questsArrow.activeSelf && s.questsSign.activeSelf);
+		Assert.False(s.lockPlayer);
+		Assert.Equal(v.language.GetText(499).ToUpper(), s.MainQuestText.text);
+		Tap(v);
+		// it waits for the quest board
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(38f, s.storyStep);
+		v.menus.OpenPanel("Quests");
+		EngineHost.Frame();
+		Assert.Equal(HandleMenus.ACTIVEMENU.quests, v.menus.activeMenu);
+		Assert.True(Saved("gotQuests"));
+		Assert.True(s.uiQuests.All(q => q.questIntroDone && q.reload));
+		Assert.False(s.questsArrow.activeSelf || s.questsSign.activeSelf);
+		Assert.False(v.menus.closeButtonEnable);
+		Said(v, 41);
+		Assert.True(Saved("quest_Intro"));
+		Assert.True(v.menus.closeButtonEnable);
+		Assert.True(s.cryptActive);
+		Tap(v);
+		EngineHost.Frame();
+		Assert.Equal(40.2f, s.storyStep);
+		Assert.Equal(v.language.GetText(491).ToUpper(), s.MainQuestText.text);
+		NoErrors();
+	}
+
+	// the board's three quests, as the quests job's scene wires them
+	static void QuestBoard(Village v)
+	{
+		UpdateTimes times = v.story.updateTimes;
+		for (int n = 0; n < 3; n++)
+		{
+			Quest q = v.story.quests[n];
+			q.enabled = true;
+			q.updateTimes = times;
+			q.state = new Quest.STATE();
+			q.questText = Add<Text>("QuestText", null, q.gameObject);
+			q.currentStateText = Add<Text>("StateText", null, q.gameObject);
+			q.rewardText = Add<Text>("RewardText", null, q.gameObject);
+			q.rewardImage = Add<Image>("RewardImage", null, q.gameObject);
+			q.goldSprite = new Sprite("gold");
+			q.diamondsSprite = new Sprite("diamonds");
+			q.q_1 = v.story.quests[(n + 1) % 3];
+			q.q_2 = v.story.quests[(n + 2) % 3];
+		}
+	}
+
+	[Fact]
+	public void AfterTheFirstDebuffThePotionShopTourUnlocksThePotions()
+	{
+		Touch("quest_Intro");
+		Touch("first_debuff");
+		GameObject shop = null;
+		Village v = LoadVillage(village =>
+		{
+			shop = Npc(village, "PotionShop", 3f);
+			village.story.shopGo.SetActive(true);
+			village.story.exitPos.position = new Vector3(1f, 0f, -10f);
+		});
+		StoryTeller s = v.story;
+		EngineHost.Frame();
+		Assert.Equal(41f, s.storyStep);
+		Assert.True(s.potionsShopGo.activeSelf);
+		Assert.Equal(1f, v.camera.transform.position.x);
+		Said(v, 42);
+		Assert.True(s.potionsShopArrow.activeSelf);
+		Assert.Equal(v.language.GetText(493).ToUpper(), s.MainQuestText.text);
+		Tap(v);
+		EngineHost.RunSeconds(5.5f);
+		EngineHost.Click(shop);
+		Assert.True(s.lockPlayer);
+		Assert.False(v.travel.travelEnabled);
+		Assert.False(s.potionsShopArrow.activeSelf);
+		foreach (int line in new[] { 43, 44, 45, 46 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		// it waits for the character window, with its potions
+		Assert.True(v.window.buttonIntro);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(47f, s.storyStep);
+		v.window.OpenCharacterWindow();
+		Assert.Equal(HandleMenus.ACTIVEMENU.character, v.menus.activeMenu);
+		EngineHost.Frame();
+		Assert.True(v.window.potionsGo.activeSelf && v.window.potionsAddGo.activeSelf);
+		Assert.False(v.window.buttonIntro);
+		Said(v, 47);
+		Assert.True(s.potionsArrow.activeSelf);
+		foreach (int line in new[] { 533, 48, 49, 50, 51 })
+		{
+			Tap(v);
+			Said(v, line);
+		}
+		Assert.False(s.potionsArrow.activeSelf);
+		Tap(v);
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(s.bagArrowGo.activeSelf);
+		Said(v, 534);
+		Assert.False(Saved("shop_Intro"));
+		Tap(v);
+		Said(v, 52);
+		Assert.False(s.bagArrowGo.activeSelf);
+		Assert.True(Saved("shop_Intro"));
+		Assert.False(s.mainPotions.potionsLocked);
+		Assert.True(v.travel.travelEnabled && v.travel.bestGo.activeSelf);
+		Assert.True(v.travel.bestGo.GetComponent<ParticleSystem>().emission.enabled);
+		Assert.False(s.lockPlayer);
+		Assert.True(v.menus.closeButtonEnable && s.cryptActive);
+		Tap(v);
+		EngineHost.Frame();
+		EngineHost.Frame();
+		Assert.Equal(54.1f, s.storyStep);
+		Assert.Equal(v.language.GetText(371).ToUpper(), s.MainQuestText.text);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AfterTheCrackTheGuardSendsThePlayerToTheSmithForAFreeFirstUpgrade()
+	{
+		Touch("first_weapon");
+		Touch("crackDone");
+		GameObject guardNpc = null, smith = null;
+		UpgradeSword sword = null;
+		Village v = LoadVillage(village =>
+		{
+			guardNpc = Npc(village, "Guard", 3f);
+			smith = Npc(village, "Smith", -3f);
+			village.story.smithTrans = smith.transform;
+			village.story.crackExitPos.position = new Vector3(1f, 0f, -10f);
+			// the smith panel's agility button
+			sword = Add<UpgradeSword>("SmithUpgrade");
+			sword.storyTeller = village.story;
+			sword.message = village.message;
+			sword.strenghtText = Label("StrengthPrice");
+			sword.agilityText = Label("AgilityPrice");
+			sword.hammer = sword.gold = new AudioClip("hammer", 0.5f);
+		});
+		StoryTeller s = v.story;
+		int gold = v.global.playerGold;
+		EngineHost.Frame();
+		Assert.Equal(67f, s.storyStep);
+		Assert.True(s.lockPlayer);
+		Assert.False(v.travel.travelEnabled);
+		// held at the crack's exit until the guard speaks
+		Said(v, 59);
+		Assert.Equal(1f, v.camera.transform.position.x);
+		Assert.True(s.crackExitGuardArrow.activeSelf);
+		Assert.False(s.lockPlayer);
+		Tap(v);
+		EngineHost.Click(guardNpc);
+		Assert.False(s.crackExitGuardArrow.activeSelf);
+		Said(v, 60);
+		Tap(v);
+		Said(v, 61);
+		Assert.True(s.smithActive && s.smithArrow.activeSelf && v.travel.travelEnabled);
+		Tap(v);
+		EngineHost.Click(smith);
+		Assert.True(s.lockPlayer);
+		Assert.False(s.smithArrow.activeSelf || v.travel.travelEnabled);
+		foreach (int line in new[] { 62, 63, 64, 65 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		Assert.True(v.window.buttonIntro);
+		Assert.False(v.menus.closeButtonEnable);
+		// it waits for the smith's panel
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(76f, s.storyStep);
+		v.menus.OpenPanel("Smith");
+		Said(v, 66);
+		Assert.True(s.smithArrow_1.activeSelf);
+		foreach (int line in new[] { 67, 68, 69 })
+		{
+			Tap(v);
+			Said(v, line);
+		}
+		Assert.True(s.smithUpgradeGo.activeSelf && s.smithArrow_2.activeSelf);
+		Assert.False(s.smithArrow_1.activeSelf);
+		Tap(v);
+		Said(v, 70);
+		Assert.True(s.smithArrow_3.activeSelf && s.smithArrow_4.activeSelf);
+		Tap(v);
+		Said(v, 71);
+		Tap(v);
+		// it waits for the first upgrade, which is free
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(83f, s.storyStep);
+		int agility = v.global.WeaponAgility;
+		sword.UpgradeAgility();
+		Assert.True(Saved("firstUpgrade"));
+		Assert.Equal(agility + 1, v.global.WeaponAgility);
+		Assert.Equal(gold, v.global.playerGold);
+		Said(v, 72);
+		Assert.False(s.smithArrow_3.activeSelf || s.smithArrow_4.activeSelf);
+		Tap(v);
+		Said(v, 73);
+		Assert.True(Saved("smithDone"));
+		Assert.True(v.travel.smithGo.activeSelf && v.travel.smithGo.GetComponent<ParticleSystem>().emission.enabled);
+		Assert.False(s.lockPlayer);
+		Assert.True(v.travel.travelEnabled && v.menus.closeButtonEnable && s.cryptActive);
+		Tap(v);
+		EngineHost.Frame();
+		Assert.Equal(86f, s.storyStep);
+		Assert.Equal(v.language.GetText(371).ToUpper(), s.MainQuestText.text);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheFirstPetsElderAndThenTheFatherTeachTheSkills()
+	{
+		foreach (string marker in new[] { "first_weapon", "crackDone", "smithDone", "Dungeon_5" })
+			Touch(marker);
+		WriteSave("pet_1.xml", new Pet.PetAttribute());
+		GameObject oldMan = null, father = null;
+		Village v = LoadVillage(village =>
+		{
+			oldMan = Npc(village, "OldMan", 3f);
+			father = Npc(village, "Father", -3f);
+			village.story.exitPos.position = new Vector3(1f, 0f, -10f);
+		});
+		StoryTeller s = v.story;
+		EngineHost.Frame();
+		Assert.Equal(87f, s.storyStep);
+		Assert.True(s.lockPlayer);
+		Assert.True(s.pet_1_GO.activeSelf && s.petOldMan.activeSelf);
+		Assert.False(s.centerOldMan.activeSelf);
+		Said(v, 78);
+		Assert.Equal(1f, v.camera.transform.position.x);
+		Assert.True(s.elderPetArrow.activeSelf);
+		Assert.Equal(v.language.GetText(505).ToUpper(), s.MainQuestText.text);
+		Tap(v);
+		EngineHost.RunSeconds(1.5f);
+		Assert.False(s.lockPlayer);
+		EngineHost.Click(oldMan);
+		Assert.False(s.elderPetArrow.activeSelf || v.travel.travelEnabled);
+		foreach (int line in new[] { 79, 80, 81, 82, 83 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		Assert.True(Saved("petIntroDone"));
+		Assert.True(v.travel.travelEnabled);
+
+		// the fifth dungeon done: the father comes
+		Said(v, 84);
+		Assert.True(s.father.activeSelf && s.churchmanArrow.activeSelf);
+		Assert.False(s.cryptActive);
+		Assert.False(s.skillUpgradeButton.activeSelf || s.skillDiscriper.activeSelf || s.skillCost.activeSelf);
+		Tap(v);
+		EngineHost.Click(father);
+		Assert.True(s.lockPlayer);
+		Assert.False(s.churchmanArrow.activeSelf);
+		foreach (int line in new[] { 85, 86, 87 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		Assert.True(v.window.buttonIntro);
+		// it waits for the father's panel
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(100f, s.storyStep);
+		v.menus.OpenPanel("Father");
+		Said(v, 88);
+		Assert.True(v.window.skillsShopGo.activeSelf && s.skillsArrow.activeSelf);
+		foreach (int line in new[] { 89, 90, 91 })
+		{
+			Tap(v);
+			Said(v, line);
+		}
+		Assert.False(s.skillsArrow.activeSelf);
+		Assert.True(s.skillDiscriper.activeSelf && s.discriperArrow.activeSelf);
+		Tap(v);
+		Said(v, 92);
+		Assert.False(s.discriperArrow.activeSelf);
+		Tap(v);
+		Said(v, 93);
+		Assert.True(s.skillCost.activeSelf && s.costArrow.activeSelf);
+		Tap(v);
+		Said(v, 94);
+		Assert.True(s.skillUpgradeButton.activeSelf && s.upgradeArrow.activeSelf);
+		Assert.False(s.costArrow.activeSelf);
+		Assert.True(s.churchmanActive);
+		Assert.False(Saved("churchman"));
+		Tap(v);
+		Said(v, 95);
+		Assert.True(Saved("churchman"));
+		Assert.False(s.upgradeArrow.activeSelf || s.skillUpgradeButton.activeSelf || s.lockPlayer);
+		Assert.True(v.travel.fatherGo.activeSelf && v.travel.fatherGo.GetComponent<ParticleSystem>().emission.enabled);
+		Assert.True(v.travel.travelEnabled && v.menus.closeButtonEnable && s.cryptActive);
+		Assert.Equal(109f, s.storyStep);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AfterTheSixthDungeonTheArenaGuyCallsThePlayerAndTheGateOpens()
+	{
+		foreach (string marker in new[] { "Dungeon_5", "Dungeon_6", "smithDone", "churchman" })
+			Touch(marker);
+		ArenaEntrance gate = null;
+		Village v = LoadVillage(village =>
+		{
+			StoryTeller st = village.story;
+			gate = st.arenaEntrance;
+			gate.transform.position = new Vector3(4f, 1f, 0f);
+			gate.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+			gate.entranceSpriteRenderer = gate.gameObject.AddComponent<SpriteRenderer>();
+			gate.openSprite = new Sprite("gateOpen");
+			gate.openSound = new AudioClip("gate", 0.5f);
+			gate.arenaGuyGo = st.arenaGuyGO;
+			gate.storyTeller = st;
+			gate.message = village.message;
+			gate.fader = village.fader;
+			gate.enabled = true;
+			st.arenaGuyTalkPos.position = new Vector3(5f, 0f, -10f);
+		});
+		StoryTeller s = v.story;
+		Assert.Equal(109f, s.storyStep);
+		Said(v, 96);
+		Assert.True(s.arenaEntrance.arenaGuyEnable);
+		Assert.Equal(v.language.GetText(497).ToUpper(), s.MainQuestText.text);
+		Tap(v);
+		Assert.True(s.arenaArrow.activeSelf);
+		EngineHost.Frame();
+		Assert.True(s.arenaGuyGO.activeSelf);
+		// near the gate he calls
+		v.joystick.Drag(new Vector2(1f, 0f));
+		Until(() => s.storyStep == 109.2f, 5f, () => s.storyStep + " " + v.camera.transform.position);
+		v.joystick.Drag(Vector2.zero);
+		Assert.True(s.lockPlayer);
+		Assert.False(v.travel.travelEnabled || v.window.charButtonActive);
+		Said(v, 97);
+		Assert.False(s.arenaArrow.activeSelf);
+		Tap(v);
+		Said(v, 98);
+		Assert.True(s.arenaGuyTheme.activeSelf);
+		Tap(v);
+		Said(v, 99);
+		Assert.Equal(5f, v.camera.transform.position.x, 2);
+		foreach (int line in new[] { 100, 101, 102 })
+		{
+			Tap(v);
+			Said(v, line);
+		}
+		Assert.True(s.arenaDoorArrow.activeSelf && s.arenaEntrance.arenaEnable);
+		Tap(v);
+		Said(v, 549);
+		Assert.False(s.lockPlayer);
+		Tap(v);
+		// it waits for the gate to be opened
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(109.56f, s.storyStep);
+		EngineHost.Click(gate.gameObject);
+		Assert.True(gate.open);
+		Said(v, 103);
+		Assert.True(Saved("arenaIntroDone"));
+		Assert.True(v.window.charButtonActive && v.travel.travelEnabled);
+		Assert.True(v.travel.arenaGo.activeSelf && v.travel.arenaGo.GetComponent<ParticleSystem>().emission.enabled);
+		EngineHost.Frame();
+		Assert.Equal(109.91f, s.storyStep);
+		Assert.Equal(v.language.GetText(371).ToUpper(), s.MainQuestText.text);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AfterTheOcctoTheElderTellsOfTheBookAndAfterTheTenthDungeonOfThePet()
+	{
+		Touch("arenaIntroDone");
+		Touch("occtoKilled");
+		GameObject oldMan = null;
+		Action<Village> scene = village =>
+		{
+			oldMan = Npc(village, "OldMan", 3f);
+			village.story.oldManTrans = oldMan.transform;
+			village.story.stablePos.position = new Vector3(2f, 0f, -10f);
+			RunesAway(village);
+		};
+		Village v = LoadVillage(scene);
+		StoryTeller s = v.story;
+		Assert.Equal(110f, s.storyStep);
+		Said(v, 104);
+		Assert.True(s.elderArrow.activeSelf);
+		Assert.False(s.cryptActive);
+		Assert.Equal(v.language.GetText(502).ToUpper(), s.MainQuestText.text);
+		Tap(v);
+		EngineHost.RunSeconds(1.5f);
+		EngineHost.Click(oldMan);
+		Assert.True(s.lockPlayer);
+		Assert.False(s.elderArrow.activeSelf);
+		foreach (int line in new[] { 105, 106, 107, 108, 109, 110 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		Assert.True(Saved("bookFound"));
+		Assert.True(s.cryptActive);
+		Assert.False(s.lockPlayer);
+		// it waits for the tenth dungeon; the elder repeats himself
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(118f, s.storyStep);
+		Assert.Equal(v.language.GetText(509).ToUpper(), s.MainQuestText.text);
+		EngineHost.Click(oldMan);
+		Said(v, 111);
+
+		// back from the tenth dungeon: to the stable, without a cookie
+		Touch("Dungeon_10");
+		v = LoadVillage(scene);
+		s = v.story;
+		EngineHost.Frame();
+		Assert.Equal(119f, s.storyStep);
+		Assert.True(s.petOldMan.activeSelf);
+		Assert.False(s.centerOldMan.activeSelf || s.cryptActive);
+		Said(v, 112);
+		Assert.True(s.elderPetArrow.activeSelf);
+		Tap(v);
+		EngineHost.RunSeconds(1.5f);
+		Assert.Equal(v.language.GetText(397).ToUpper(), s.MainQuestText.text);
+		EngineHost.Click(oldMan);
+		Assert.True(s.lockPlayer);
+		Assert.False(v.travel.travelEnabled || s.elderPetArrow.activeSelf);
+		foreach (int line in new[] { 113, 114, 115, 116, 117, 118, 119, 120 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		Assert.Equal(2f, v.camera.transform.position.x, 2);
+		Said(v, 121);
+		Assert.True(Saved("oldBookStory"));
+		Assert.False(s.lockPlayer);
+		Assert.True(v.travel.travelEnabled && s.cryptActive);
+		Tap(v);
+		EngineHost.Frame();
+		Assert.Equal(130.1f, s.storyStep);
+		Assert.Equal(v.language.GetText(513).ToUpper(), s.MainQuestText.text);
+		NoErrors();
+	}
+
+	// the runes' line colliders off the path, where a scripted walk would bump into them
+	static void RunesAway(Village v)
+	{
+		foreach (overworldRune rune in new[] { v.story.rune_1, v.story.rune_2, v.story.rune_3 })
+			rune.transform.position = new Vector3(0f, 10f, 0f);
+	}
+
+	[Fact]
+	public void WithACookieTheFirstPetEatsRollsItsSkillAndFollows()
+	{
+		Touch("bookFound");
+		Touch("oldBookStory");
+		GameObject oldMan = null;
+		Village v = LoadVillage(village =>
+		{
+			oldMan = Npc(village, "OldMan", 3f);
+			village.story.pet_1.skillImage = Go("PetSkill");
+			village.story.pet_1.skillImage.SetActive(false);
+			village.story.pet_1.frameSprite = Add<Image>("PetSkillFrame");
+			village.story.pet_1.frameSprite.enabled = false;
+		});
+		StoryTeller s = v.story;
+		v.global.cookies = 1;
+		EngineHost.Frame();
+		Assert.Equal(130.1f, s.storyStep);
+		EngineHost.RunSeconds(5.5f);
+		EngineHost.Click(oldMan);
+		Assert.True(s.lockPlayer);
+		Assert.False(v.travel.travelEnabled || s.cryptActive);
+		Said(v, 122);
+		Tap(v);
+		// the pet eats the cookie and jumps
+		EngineHost.RunSeconds(1.2f);
+		Assert.True(s.pet_1_coockie.activeSelf);
+		Until(() => !s.pet_1_coockie.activeSelf, 3f);
+		Assert.True(s.pet_1_animator.GetBool("Jump"));
+		EngineHost.RunSeconds(0.5f);
+		Assert.False(s.pet_1_animator.GetBool("Jump"));
+		Said(v, 123);
+		Tap(v);
+		Said(v, 124);
+		Tap(v);
+		// the roll spins until the pet's skill button stops it (here on health)
+		Said(v, 125);
+		Assert.True(s.pet_1.newSkill && s.petArrow.activeSelf);
+		Assert.True(s.pet_1.skillImage.activeSelf && s.pet_1.frameSprite.enabled);
+		Tap(v);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(138f, s.storyStep);
+		s.pet_1.type = Pet.TYPE.health;
+		s.pet_1.newSkill = false;
+		Said(v, 129);
+		Assert.False(s.petArrow.activeSelf);
+		Assert.True(s.pet_1.petLevelText.enabled);
+		Assert.Equal("+1", s.pet_1.petLevelText.text);
+		Tap(v);
+		Until(() => s.petInfoGo.activeSelf && v.message.show, 3f);
+		Tap(v);
+		Said(v, 132);
+		Assert.False(s.petInfoGo.activeSelf);
+		Tap(v);
+		Said(v, 133);
+		Assert.True(v.global.pet_1_set);
+		Tap(v);
+		Said(v, 134);
+		Assert.True(Saved("petDone"));
+		Assert.Equal(1, ReadSave<int>("followingPet"));
+		Assert.Equal(1, v.global.followPetNumber);
+		Assert.True(s.pet_1.followPlayer && s.firstPet.followPlayer);
+		Assert.True(s.petUpgrade.activeSelf);
+		Assert.Equal(0, v.global.cookies);
+		Assert.False(s.lockPlayer);
+		Assert.True(v.travel.travelEnabled && s.cryptActive);
+		Assert.Equal(144f, s.storyStep);
+		NoErrors();
 	}
 
 	// ---- side chains
