@@ -366,26 +366,8 @@ public class StoryTests : LoggedTest
 		Assert.Same(s.EventCam, Camera.main.gameObject);
 		EngineHost.RunSeconds(20f);
 		Assert.True(s.swampMonster_4.activeSelf);
-		Said(v, 136);
-		Assert.Same(s.MainCamGO, Camera.main.gameObject);
-		Assert.True(s.swampGuard.activeSelf);
-		Tap(v);
-		Said(v, 415);
-		Tap(v);
-		// (a villager shown takes hovers after five seconds)
-		EngineHost.RunSeconds(4f);
-		EngineHost.Click(v.npcs["SwampGuard"]);
-		foreach (int line in new[] { 412, 413, 414 })
-		{
-			Said(v, line);
-			Tap(v);
-		}
-		EngineHost.Click(v.npcs["PlayerCannon"]);
-		Said(v, 418);
-		Assert.True(v.message.showDevice);
-		Tap(v);
+		ToTheSwampCannon(v, s);
 		// the cannon: the swamp camera, the aim, the clock, and monsters for the four guards
-		Until(() => s.storyStep == 163f, 15f, () => s.storyStep + "");
 		Assert.Same(s.swampCamGO, Camera.main.gameObject);
 		Assert.True(s.aimingGO.activeSelf && s.aimTarget.moveX);
 		Until(() => s.storyStep >= 183f, 60f, () => s.storyStep + " " + s.spawnedSwampMonsters.Count + errors);
@@ -445,21 +427,7 @@ public class StoryTests : LoggedTest
 		Said(v, 135);
 		Tap(v);
 		EngineHost.RunSeconds(23f);
-		Said(v, 136);
-		Tap(v);
-		Said(v, 415);
-		Tap(v);
-		EngineHost.RunSeconds(4f);
-		EngineHost.Click(v.npcs["SwampGuard"]);
-		foreach (int line in new[] { 412, 413, 414 })
-		{
-			Said(v, line);
-			Tap(v);
-		}
-		EngineHost.Click(v.npcs["PlayerCannon"]);
-		Said(v, 418);
-		Tap(v);
-		Until(() => s.storyStep == 163f, 15f, () => s.storyStep + "");
+		ToTheSwampCannon(v, s);
 		// the clock runs out; a blast on every monster that came up
 		Until(() => s.swampCounter.time <= 0f, 10f);
 		Assert.True(s.spawnedSwampMonsters.Count > 0);
@@ -1739,6 +1707,30 @@ public class StoryTests : LoggedTest
 	}
 
 	// waits (10 s at most) for the message to show text n
+	// From the swamp guard's call (text 136) through his lines to the cannon, until the fight (step 163).
+	void ToTheSwampCannon(Village v, StoryTeller s)
+	{
+		Said(v, 136);
+		Assert.Same(s.MainCamGO, Camera.main.gameObject);
+		Assert.True(s.swampGuard.activeSelf);
+		Tap(v);
+		Said(v, 415);
+		Tap(v);
+		// (a villager shown takes hovers after five seconds)
+		EngineHost.RunSeconds(4f);
+		EngineHost.Click(v.npcs["SwampGuard"]);
+		foreach (int line in new[] { 412, 413, 414 })
+		{
+			Said(v, line);
+			Tap(v);
+		}
+		EngineHost.Click(v.npcs["PlayerCannon"]);
+		Said(v, 418);
+		Assert.True(v.message.showDevice);
+		Tap(v);
+		Until(() => s.storyStep == 163f, 15f, () => s.storyStep + "");
+	}
+
 	void Said(Village v, int n)
 	{
 		string text = v.language.GetText(n);
