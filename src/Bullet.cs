@@ -57,7 +57,8 @@ public class Bullet : MonoBehaviour {
             rotTrans.position = Vector3.MoveTowards(rotTrans.position, playerTrans.position, 3f * Time.deltaTime);
 
             // Damage grows with depth: dungeon 3, level 2 gives 1 + (int)(5 × 1.3) = 7.
-            if (Vector2.Distance(rotTrans.position, playerTrans.position) < .1f) {
+            // A shot handed back to its pool hits no more.
+            if (rootPool.inUse && Vector2.Distance(rotTrans.position, playerTrans.position) < .1f) {
                 if (globalControll) {
                     damage = 1 + (int)((globalControll.dungeonNumber + globalControll.dungeonLevel) * 1.3f);
                 }

@@ -986,6 +986,7 @@ public class LootObject : MonoBehaviour
                                     globalControll.inGameGoldCollectet += treasure_1_value;
                                     globalControll.allGoldCollectedConuter += treasure_1_value;
                                     globalControll.inGameTreasureChestCollectet += 1;
+                                    globalControll.allTreasuresCollectedConuter += 1;
                                 }
                                 else
                                 {
@@ -1505,6 +1506,7 @@ public class LootObject : MonoBehaviour
                                             globalControll.inGameGoldCollectet += treasure_1_value;
                                             globalControll.allGoldCollectedConuter += treasure_1_value;
                                             globalControll.inGameTreasureChestCollectet += 1;
+                                            globalControll.allTreasuresCollectedConuter += 1;
                                         }
                                         else
                                         {

@@ -1301,8 +1301,15 @@ public class Quest : MonoBehaviour {
 
 		if (rewardType == REWARDTYPE.Diamonds) {
 
-			// Diamond rewards are integer-divided by 13. Example: 350 becomes 26.
+			// Diamond rewards are integer-divided by 13 and floored to 7–14 when under 10.
+			// Example: 350 becomes 26.
 			reward = reward / 13;
+
+			if (reward < 10) {
+
+				reward = Random.Range (7, 15);
+
+			}
 
 		}
 

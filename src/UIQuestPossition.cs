@@ -1,26 +1,22 @@
 using UnityEngine;
 
 /// <summary>
-/// The quest list. While the quests menu is open HandleMenus sets setPos every frame and the list
-/// sits at menuPos inside the menu; otherwise it is back at its own place.
+/// The quest list. HandleMenus sets setPos as the quests panel closes; the list then goes back to
+/// its own place, where it stood at Start.
 /// </summary>
 public class UIQuestPossition : MonoBehaviour {
 
 	public bool setPos;
-	public Vector3 menuPos;
 	Vector3 startPos;
 
 	void Start () {
 		startPos = transform.localPosition;
 	}
 
-	// After HandleMenus' Update, so this frame's setPos counts.
 	void LateUpdate () {
 		if (setPos) {
-			transform.localPosition = menuPos;
-		} else {
 			transform.localPosition = startPos;
+			setPos = false;
 		}
-		setPos = false;
 	}
 }

@@ -334,7 +334,7 @@ public class UpdateTimes : MonoBehaviour {
 			if (lastTimUpdateLogIn.day != System.DateTime.Now.Day) {
 				if (lastTimUpdateLogIn.year == System.DateTime.Now.Year) {									
 					if (lastTimUpdateLogIn.day < System.DateTime.DaysInMonth (lastTimUpdateLogIn.year, lastTimUpdateLogIn.month)) {
-						if (lastTimUpdateLogIn.day + 1 == System.DateTime.Now.Day) {
+						if (lastTimUpdateLogIn.day + 1 == System.DateTime.Now.Day && lastTimUpdateLogIn.month == System.DateTime.Now.Month) {
 							// getNextDay makes the streak grow only once per day until
 							// SaveLoginDate sets it again.
 							if (getNextDay) {
@@ -349,7 +349,7 @@ public class UpdateTimes : MonoBehaviour {
 							nextDay = false;
 						}
 					} else if (lastTimUpdateLogIn.day == System.DateTime.DaysInMonth (lastTimUpdateLogIn.year, lastTimUpdateLogIn.month)) {
-						if (System.DateTime.Now.Day == 1) {
+						if (System.DateTime.Now.Day == 1 && System.DateTime.Now.Month == lastTimUpdateLogIn.month + 1) {
 							if (getNextDay) {
 								SaveDayCounter();
 								getNextDay = false;
@@ -362,7 +362,7 @@ public class UpdateTimes : MonoBehaviour {
 							nextDay = false;
 						}
 					}
-				}else if((System.DateTime.Now.Year == (lastTimUpdateLogIn.year + 1)) && (System.DateTime.Now.Month == 1) && (System.DateTime.Now.Day == 1)){
+				}else if((System.DateTime.Now.Year == (lastTimUpdateLogIn.year + 1)) && (System.DateTime.Now.Month == 1) && (System.DateTime.Now.Day == 1) && (lastTimUpdateLogIn.month == 12) && (lastTimUpdateLogIn.day == 31)){
 					if (getNextDay) {
 						getNextDay = false;
 						SaveDayCounter();

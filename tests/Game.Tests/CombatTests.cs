@@ -245,6 +245,9 @@ public class CombatTests : LoggedTest
 		// the frame the shot arrives: dungeon 2, level 3 give 1 + (int)(5 * 1.3)
 		Assert.Equal(50 - strike - 7, hero.health);
 		Assert.False(shot.inUse);
+		// handed back, it hits no more before the pool parks it
+		EngineHost.Frame();
+		Assert.Equal(50 - strike - 7, hero.health);
 		Assert.True(Errors() == "", Errors());
 	}
 

@@ -319,6 +319,7 @@ public class LootTests : GameTest
 		Assert.Equal(45, global.inGameGoldCollectet);
 		Assert.Equal(45, global.allGoldCollectedConuter);
 		Assert.Equal(1, global.inGameTreasureChestCollectet);
+		Assert.Equal(1, global.allTreasuresCollectedConuter);
 		Assert.Equal("+45", player.damageText.text.text);
 		Assert.Equal(5, pools.coins.Count(c => c.inUse));
 

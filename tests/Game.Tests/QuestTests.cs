@@ -91,6 +91,13 @@ public class QuestTests : GameTest
 		EngineHost.RunFrames(2);
 		Assert.Equal(1, slots[0].counter);
 		Assert.Equal(targets, slots.Select(s => s.targetType).ToArray());
+
+		// at level 1 no roll offers nothing (diamonds are floored)
+		Global().playerLevel = 1;
+		for (int i = 0; i < 20; i++) {
+			slots[0].InitQuests();
+			Assert.True(slots[0].reward > 0, slots[0].rewardType + " " + slots[0].reward);
+		}
 	}
 
 	[Fact]
@@ -396,6 +403,15 @@ public class QuestTests : GameTest
 		Assert.False(times.nextDay);
 		Assert.Equal(1, times.daysCounter);
 		Assert.Equal(1, ReadSave<int>("dayCounter"));
+
+		// a month and a day ago is no yesterday
+		NewSession();
+		WriteSave("logInTime.xml", Stamp(DateTime.Now.AddMonths(-1).AddDays(-1)));
+		WriteSave("dayCounter", 3);
+		times = Times();
+		EngineHost.RunSeconds(0.1f);
+		Assert.False(times.nextDay);
+		Assert.Equal(1, times.daysCounter);
 	}
 
 	[Fact]

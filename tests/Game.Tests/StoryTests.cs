@@ -1105,6 +1105,8 @@ public class StoryTests : LoggedTest
 			village.story.pet_1.skillImage.SetActive(false);
 			village.story.pet_1.frameSprite = Add<Image>("PetSkillFrame");
 			village.story.pet_1.frameSprite.enabled = false;
+			village.story.stablePos.position = new Vector3(1.5f, 0f, -10f);
+			RunesAway(village);
 		});
 		StoryTeller s = v.story;
 		v.global.cookies = 1;
@@ -1116,9 +1118,10 @@ public class StoryTests : LoggedTest
 		Assert.False(v.travel.travelEnabled || s.cryptActive);
 		Said(v, 122);
 		Tap(v);
-		// the pet eats the cookie and jumps
+		// at the stable the pet eats the cookie and jumps
 		EngineHost.RunSeconds(1.2f);
 		Assert.True(s.pet_1_coockie.activeSelf);
+		Assert.Equal(1.5f, v.camera.transform.position.x, 2);
 		Until(() => !s.pet_1_coockie.activeSelf, 3f);
 		Assert.True(s.pet_1_animator.GetBool("Jump"));
 		EngineHost.RunSeconds(0.5f);

@@ -314,9 +314,16 @@ public class TownTests : LoggedTest
 		Assert.Equal(HandleMenus.ACTIVEMENU.quests, t.menus.activeMenu);
 		EngineHost.Frame();
 		Assert.False(t.options.gameObject.activeSelf);
+		// the quest list keeps its scroll while open and is back at its place once closed
+		Transform list = t.menus.uiQuestPos.transform;
+		Vector3 home = list.localPosition;
+		list.localPosition = new Vector3(0f, 3f, 0f);
+		EngineHost.Frame();
+		Assert.Equal(3f, list.localPosition.y);
 
 		t.menus.ClosePanels();
 		EngineHost.Frame();
+		Assert.Equal(home, list.localPosition);
 		Assert.Equal(HandleMenus.ACTIVEMENU.none, t.menus.activeMenu);
 		Assert.False(t.questsGo.activeSelf || t.dungeonsGo.activeSelf || t.characterGo.activeSelf || t.shopGo.activeSelf);
 		Assert.True(t.options.gameObject.activeSelf);
