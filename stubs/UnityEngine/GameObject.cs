@@ -88,7 +88,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag) { return World.Live().FirstOrDefault(g => g.activeInHierarchy && g.tagName == tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return World.Live().Where(g => g.activeInHierarchy && g.tagName == tag).ToArray(); }
 
-		public void SendMessage(string methodName, object value) { Message(new[] { this }, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { Message(GetComponentsInChildren<Transform>().Select(t => t.gameObject), methodName, null, false, options); }
 		static void Message(IEnumerable<GameObject> targets, string methodName, object value, bool withArg, SendMessageOptions options)
 		{

@@ -367,14 +367,6 @@ namespace UnityEngine
 		{
 			invokes.Add(new Invocation { mb = mb, method = method, due = Time.time + time, rate = rate });
 		}
-		internal static void CancelInvoke(MonoBehaviour mb, string method)
-		{
-			invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return invokes.Any(i => i.mb == mb && (method == null || i.method == method));
-		}
 
 		static void RunInvokes()
 		{

@@ -10,10 +10,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-	const string Gems100 = "com.pelrevo.monsterhunterknight.100gems";
-	const string Gems200 = "com.pelrevo.monsterhunterknight.200gems";
-	const string Promo4000 = "com.pelrevo.monsterhunterknight.4000promogems";
-
 	public ShopTests()
 	{
 		// Purchaser keeps its store controller in a static: each test starts with the store not set up yet.
@@ -46,7 +42,7 @@ public class ShopTests : GameTest
 		Assert.Equal("+100.0%", shop.product_4_off_text.text);
 
 		// not signed in to Google Play: no purchase starts
-		shop.BuyConsumable(Gems100);
+		shop.BuyConsumable(shop.gems_1.definition.id);
 		Assert.Equal("Please sign in with Google Play first.", message.messageText.text);
 		message.CloseMessage();
 
@@ -55,7 +51,7 @@ public class ShopTests : GameTest
 		google.SignIn();
 		EngineHost.Frame();
 		Assert.True(Social.localUser.authenticated);
-		shop.BuyConsumable(Gems100);
+		shop.BuyConsumable(shop.gems_1.definition.id);
 		EngineHost.Frame();
 		Assert.Equal(0, global.diamonds);
 		Assert.False(Saved("firstPurchase"));
@@ -78,16 +74,16 @@ public class ShopTests : GameTest
 		EngineHost.RunFrames(2);
 		UnityPurchasing.TestPays = true;
 
-		shop.BuyConsumable(Gems200);
+		shop.BuyConsumable(shop.gems_2.definition.id);
 		Assert.Equal(1200, global.diamonds);
 		Assert.True(Saved("firstPurchase"));
 		Assert.Equal("Thank you! You receive 600 gems, doubled for your first purchase!", message.messageText.text);
 
-		shop.BuyConsumable(Gems100);
+		shop.BuyConsumable(shop.gems_1.definition.id);
 		Assert.Equal(1300, global.diamonds);
 		Assert.Equal("Thank you! You receive 100 gems.", message.messageText.text);
 
-		shop.BuyConsumable(Promo4000);
+		shop.BuyConsumable(shop.promoGems_4.definition.id);
 		Assert.Equal(5300, global.diamonds);
 		Assert.Equal("Thank you for the special offer! 4000 gems are yours.", message.messageText.text);
 		EngineHost.Frame();
