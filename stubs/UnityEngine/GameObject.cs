@@ -88,14 +88,13 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag) { return World.Live().FirstOrDefault(g => g.activeInHierarchy && g.tagName == tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return World.Live().Where(g => g.activeInHierarchy && g.tagName == tag).ToArray(); }
 
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Message(GetComponentsInChildren<Transform>().Select(t => t.gameObject), methodName, null, false, options); }
-		static void Message(IEnumerable<GameObject> targets, string methodName, object value, bool withArg, SendMessageOptions options)
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			bool received = false;
-			foreach (GameObject g in targets.ToList())
-				received |= World.Send(g, methodName, value, withArg);
+			foreach (Transform t in GetComponentsInChildren<Transform>())
+				received |= World.Send(t.gameObject, methodName, null, false);
 			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 	}
 }
