@@ -87,10 +87,10 @@ public class BuildDungeon : MonoBehaviour {
                     }
                 }
 
-                // Slot order here is south 0, north 1, east 2, west 3; keep this mapping in step
+                // Slot order here is north 0, south 1, east 2, west 3; keep this mapping in step
                 // with the pruning indexes below.
-                room.doorNorhtEnable = room.doorsEnable[1];
-                room.doorSouthEnable = room.doorsEnable[0];
+                room.doorNorhtEnable = room.doorsEnable[0];
+                room.doorSouthEnable = room.doorsEnable[1];
                 room.doorEastEnable = room.doorsEnable[2];
                 room.doorWestEnable = room.doorsEnable[3];
 
@@ -121,7 +121,7 @@ public class BuildDungeon : MonoBehaviour {
                         }
 
                         // Removes doors whose neighbour was never created, using the slot indexes
-                        // of AddRooms's else branches (north 0, south 1), which differ from the
+                        // of AddRooms's else branches (north 0, south 1), which match the
                         // mapping at initDungeon.
                         if (room.doorNorhtEnable && !roomCheckerNorth.roomExists) {
                             room.doorsEnable[0] = false;

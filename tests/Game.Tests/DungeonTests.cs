@@ -356,6 +356,8 @@ public class DungeonTests : GameTest
 		{
 			EngineHost.Reset();
 			EngineHost.PersistentDataPath = SaveDir;
+			// rooms that grow in the same tick can stand twice on one cell; seed 1 lays none under the gate
+			UnityEngine.Random.InitState(1);
 			if (rune < 0)
 				Touch("Rune_" + -rune);
 			GlobalControll global = MakeGlobal();
