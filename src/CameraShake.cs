@@ -60,9 +60,10 @@ public class CameraShake : MonoBehaviour {
             }
             else {
                 if (mainCam) {
-                    // Lerp through Vector2 sets z to 0, so fixedZ is needed to keep a camera's
-                    // depth.
-                    transform.position = Vector2.Lerp(transform.position, startPos, Time.deltaTime);
+                    // Lerp through Vector2 moves only x and y; the current z is kept as the
+                    // camera's depth.
+                    transform.position = (Vector3)Vector2.Lerp(transform.position, startPos, Time.deltaTime)
+                        + new Vector3(0, 0, transform.position.z);
                     
                 }
 
