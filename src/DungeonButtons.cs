@@ -75,8 +75,8 @@ public class DungeonButtons : MonoBehaviour
 			}
 
 			// When GlobalControll has no type set, the type is rerolled and saved again, even
-			// though a file exists. This throws if no GlobalControll was found.
-			if (globalControll.dungeonMonsterType == GlobalControll.DUNGEONMONSTERTYPE.none) {
+			// though a file exists. Without a GlobalControll the stored type is kept.
+			if (globalControll && globalControll.dungeonMonsterType == GlobalControll.DUNGEONMONSTERTYPE.none) {
 				System.IO.FileStream file2 = System.IO.File.Create (Application.persistentDataPath + "/" + name + "_type");
 				System.IO.BinaryWriter binWriter2 = new System.IO.BinaryWriter (file2);
 				dungeonMonsterType = (DungeonButtons.DUNGEONMONSTERTYPE)Random.Range (0, 3);
