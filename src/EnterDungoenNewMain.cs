@@ -256,6 +256,7 @@ public class EnterDungoenNewMain : MonoBehaviour {
             {
                 enterDungeon = true;
                 updateTimes.food -= dungeonCost;
+                foodPaid = true;
             }
         }
     }
