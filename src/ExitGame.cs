@@ -248,13 +248,12 @@ public class ExitGame : MonoBehaviour {
             {
                 if (!message.show)
                 {
-                    // Before InjuredKnight exists, the warning is shown. The tutorial-scene check
-                    // or the question below can then replace it.
+                    // Before InjuredKnight exists, only the warning is shown.
                     if (!File.Exists(persistentDataPath + "/InjuredKnight"))
                     {
                         message.setMessage(languageManager.GetText(199), false, false);
                     }
-                    if (SceneManager.GetActiveScene().name == "FirstRun1_1" || SceneManager.GetActiveScene().name == "FirstRun1_2")
+                    else if (SceneManager.GetActiveScene().name == "FirstRun1_1" || SceneManager.GetActiveScene().name == "FirstRun1_2")
                     {
                         message.setMessage(languageManager.GetText(200), false, false);
                     }

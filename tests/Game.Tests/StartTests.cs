@@ -11,13 +11,16 @@ public class StartTests : GameTest
 	[Fact]
 	public void ExitGameQuestionAcceptedLeavesTheRunForTheTown()
 	{
-		Touch("InjuredKnight");
 		ExitGame exit = null;
 		EngineHost.RegisterScene("Dungeon", () =>
 		{
 			MakeGlobal();
 			MakeLanguage();
 			MakeCamera();
+			MapHandler map = Add<MapHandler>("Map", "Map");
+			map.mapGo = Go("MapPanel");
+			map.mapObjects = Go("MapObjects");
+			Add<LootWindow>("LootWindow", "LootWindow").enabled = false;
 			exit = Add<ExitGame>("ExitButton");
 			exit.message = MakeMessage();
 			exit.fader = MakeFader();
@@ -30,6 +33,15 @@ public class StartTests : GameTest
 		Fader fader = exit.fader;
 		// the level's fade clears
 		EngineHost.RunSeconds(1.1f);
+
+		// before the injured knight is found only the warning shows, no question
+		exit.Exit();
+		EngineHost.Frame();
+		Assert.Equal(TableText(199), message.messageText.text);
+		Assert.False(message.questionGo.activeSelf);
+		exit.Exit();
+		EngineHost.Frame();
+		Touch("InjuredKnight");
 
 		exit.Exit();
 		EngineHost.Frame();
