@@ -34,7 +34,7 @@ public class ExitLevel : MonoBehaviour
 
         // Each frame adds the frame time, so with delay 2 the flags are set once about two seconds
         // have passed and neither the message nor the map is showing.
-        if (timer > delay && !message.show && !map.show)
+        if (timer > delay && (!message || !message.show) && (!map || !map.show))
         {
             gameController.playerHaveKey = true;
             gameController.exitLevel = true;
