@@ -126,6 +126,10 @@ public class HandleMenus : MonoBehaviour
                 {
                     activeMenu = ACTIVEMENU.none;
                     message.timer = 0;
+                    tapBest = false;
+                    tapFather = false;
+                    tapShaman = false;
+                    tapSmith = false;
                 }
             }
             // Bank visuals are mirrored each frame from bankGuyEnabled, so the flag is the only

@@ -359,6 +359,10 @@ public class TownTests : LoggedTest
 			Assert.True(t.characterGo.activeSelf);
 			m.ClosePanels();
 			Assert.False(p.tap());
+			// Escape closes it as well, and the next character does not find this one's flag
+			m.OpenPanel(p.name);
+			EngineHost.PressKey(KeyCode.Escape);
+			Assert.False(p.tap());
 		}
 
 		t.story.storyStep = 36;
