@@ -168,7 +168,7 @@ public class LavaBall : MonoBehaviour {
                         playerHit = false;
                     }
                 }
-                else if (ballHit)
+                else if (ballHit && !bossHit)
                 {
                     transform.position = Vector2.MoveTowards(transform.position, bossHead.transform.position, speed * Time.deltaTime);
                     // Reaching the boss head sets hit on the boss controller and starts the same

@@ -736,6 +736,9 @@ public class BossTests : LoggedTest
 		Assert.True(Until(() => lava.active && Vector2.Distance(lava.transform.position, hero.transform.position) < 0.4f, 8f));
 		hero.SwirlAttack();
 		Assert.True(Until(() => endBoss.stunned, 5f));
+		// the ball that struck the boss rests at its start and strikes no more
+		EngineHost.Frame();
+		Assert.Equal(endBoss.fireBallSpawnPos.position, lava.transform.position);
 		hero.HeavyAttack();
 		Assert.True(Until(() => plattforms.All(p => p.moveDown), 3f));
 		// the platforms go in order: the second before the first does nothing
