@@ -883,7 +883,7 @@ public class LootObject : MonoBehaviour
                             }
                             Destroy(gameObject);
                         }
-                        else if (gameObject.name != "Key" || gameObject.name != "DropDoor" || gameObject.name != "DropDoor(Clone)" || gameObject.name != "Key(Clone)")
+                        else if (gameObject.name != "Key" && gameObject.name != "DropDoor" && gameObject.name != "DropDoor(Clone)" && gameObject.name != "Key(Clone)")
                             DestroyImmediate(gameObject);
                         else if (gameObject.name == "Key" || gameObject.name == "Key(Clone)")
                             type = TYPE.key;
