@@ -436,6 +436,9 @@ public class MoveCamera : MonoBehaviour {
 							position.y -= 2;
 							timer = 0;
 						}
+					}else if (SceneManager.GetActiveScene ().name == "OcctoBoss") {
+						position.y -= 2.8f;
+						timer = 0;
 					}else{
 						position.y -= 2;
 						timer = 0;

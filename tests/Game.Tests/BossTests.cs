@@ -249,6 +249,15 @@ public class BossTests : LoggedTest
 		Assert.True(Vector2.Distance(Camera.main.transform.position, new Vector2(0f, 2.8f)) < 0.02f);
 		Assert.True(focus == null);
 		Assert.True(global.boss);
+		// a room down and up again: 2.8 each way
+		Door(new Vector2(0f, 1.8f));
+		EngineHost.RunSeconds(0.6f);
+		moveCamera.MoveDown();
+		EngineHost.RunSeconds(2f);
+		Assert.True(Vector2.Distance(Camera.main.transform.position, Vector2.zero) < 0.02f);
+		moveCamera.MoveUp();
+		EngineHost.RunSeconds(2f);
+		Assert.True(Vector2.Distance(Camera.main.transform.position, new Vector2(0f, 2.8f)) < 0.02f);
 
 		Enemy[] arms = { occto.arm_1, occto.arm_2, occto.arm_3, occto.arm_4 };
 		foreach (Enemy arm in arms)
