@@ -22,7 +22,7 @@ public class MoveParticlesToPoint : MonoBehaviour {
 			// Speed grows by 1.5 per second up to about 3.
 			speed += Time.deltaTime*1.5f;
 		}
-		parSys.GetParticles (particles);
+		count = parSys.GetParticles (particles);
 		for (int i = 0; i < particles.Length; i++){
 			particles[i].position = Vector3.Lerp (particles[i].position, targetPos, speed*Time.deltaTime);
 		}
