@@ -59,7 +59,7 @@ public class PoolObjectsIndex : MonoBehaviour
             {
                 hitParticle = GameObject.FindGameObjectWithTag("EnemyHit").GetComponent<PoolObject>();
             }
-            if (!buffParticle)
+            if (!buffParticle && GameObject.FindGameObjectWithTag("Buff"))
             {
                 buffParticle = GameObject.FindGameObjectWithTag("Buff").GetComponent<PoolObject>();
             }
