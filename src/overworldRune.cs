@@ -69,6 +69,10 @@ public class overworldRune : MonoBehaviour {
             if (base.gameObject.GetComponentInChildren<Animator>() && base.gameObject.GetComponentInChildren<Animator>())
             {
                 animator = base.GetComponentInChildren<Animator>();
+                if (File.Exists (persistentDataPath + "/Rune_" + this.runeNumber.ToString () + "_Intro_Done")) {
+                    animator.enabled = true;
+                    animator.SetBool ("Done",true);
+                }
             }
         }
         else if (animator)
