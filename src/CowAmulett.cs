@@ -89,7 +89,7 @@ public class CowAmulett : MonoBehaviour {
 				}
 				else if(messageStep == 4 && !message.show){
 					if(!File.Exists(persistentDataPath + "/cowTalisman")){
-						File.Create(persistentDataPath + "/cowTalisman");
+						File.Create(persistentDataPath + "/cowTalisman").Dispose();
 						if(bodySprite.sprite != amulettBody){
 							bodySprite.sprite = amulettBody;
 						}

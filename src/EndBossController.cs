@@ -534,7 +534,7 @@ public class EndBossController : MonoBehaviour {
 				// here, only its existence checked.
 				if (timer > 1f) {
 					if (!File.Exists (Application.persistentDataPath + "/endBossDone")) {
-						File.Create (Application.persistentDataPath + "/endBossDone");
+						File.Create (Application.persistentDataPath + "/endBossDone").Dispose ();
 					} 
 						gameController.playerHaveKey = true;
 						gameController.exitLevel = true;

@@ -206,12 +206,12 @@ public class HandleMenus : MonoBehaviour
             if(name == "Quests")
             {
                 // First opening of quests from step 37 on leaves a marker file so the unlock
-                // survives restarts. File.Create returns an open stream that is not disposed here.
+                // survives restarts.
                 if(storyTeller.storyStep >= 37)
                 {
                     if(!File.Exists(Application.persistentDataPath + "/gotQuests"))
                     {
-                        File.Create(Application.persistentDataPath + "/gotQuests");
+                        File.Create(Application.persistentDataPath + "/gotQuests").Dispose();
                         if(globalControll)
                         {
                             globalControll.gotQuests = true;

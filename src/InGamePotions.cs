@@ -113,7 +113,7 @@ public class InGamePotions : MonoBehaviour {
             if (globalControll) {
                 if (globalControll.healCounter > 0) {
                     if (!File.Exists(persistentDataPath + "/firstPotionPickedUp")) {
-                        File.Create(persistentDataPath + "/firstPotionPickedUp");
+                        File.Create(persistentDataPath + "/firstPotionPickedUp").Dispose();
                     }
                 }
             }

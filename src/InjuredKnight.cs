@@ -118,9 +118,8 @@ public class InjuredKnight : MonoBehaviour {
                     diePlayed = true;
                     AudioSource.PlayClipAtPoint(die, Camera.main.transform.position, 0.3f);
                     anim.SetBool("die", true);
-                    // The returned stream is never closed here; only the file's existence is
-                    // checked later.
-                    File.Create(persistentDataPath + "/InjuredKnight");
+                    // Only the file's existence is checked later.
+                    File.Create(persistentDataPath + "/InjuredKnight").Dispose();
                 }
             }
             

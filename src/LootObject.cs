@@ -1187,10 +1187,9 @@ public class LootObject : MonoBehaviour
                         else if (type == TYPE.cockie)
                         {
                             // The cookie hint shows once, when its marker file is first created.
-                            // File.Create returns an open stream that is not closed here.
                             if (!File.Exists(persistentDataPath + "/firstCookie"))
                             {
-                                File.Create(persistentDataPath + "/firstCookie");
+                                File.Create(persistentDataPath + "/firstCookie").Dispose();
                                 message.setMessage(languageManager.GetText(280), false, false);
                             }
                             globalControll.cookies++;
@@ -1425,7 +1424,7 @@ public class LootObject : MonoBehaviour
                         {
                             if (!File.Exists(persistentDataPath + "/firstKey"))
                             {
-                                File.Create(persistentDataPath + "/firstKey");
+                                File.Create(persistentDataPath + "/firstKey").Dispose();
                                 message.setMessage(languageManager.GetText(278), false, false);
                             }
                             if (globalControll)
@@ -1692,7 +1691,7 @@ public class LootObject : MonoBehaviour
                                 {
                                     if (!File.Exists(persistentDataPath + "/firstCookie"))
                                     {
-                                        File.Create(persistentDataPath + "/firstCookie");
+                                        File.Create(persistentDataPath + "/firstCookie").Dispose();
                                         message.setMessage(languageManager.GetText(280), false, false);
                                     }
                                     globalControll.cookies++;
@@ -1916,7 +1915,7 @@ public class LootObject : MonoBehaviour
                                 {
                                     if (!File.Exists(persistentDataPath + "/firstKey"))
                                     {
-                                        File.Create(persistentDataPath + "/firstKey");
+                                        File.Create(persistentDataPath + "/firstKey").Dispose();
                                         message.setMessage(languageManager.GetText(278), false, false);
                                     }
                                     if (globalControll)

@@ -145,7 +145,7 @@ public class LootWindow : MonoBehaviour {
             {
                 message.setMessage(languageManager.GetText(320), false, false);
 
-                File.Create(persistentDataPath + "/first_weapon_info");
+                File.Create(persistentDataPath + "/first_weapon_info").Dispose();
             }
 
             // show agility color
@@ -314,7 +314,7 @@ public class LootWindow : MonoBehaviour {
 
             if (!File.Exists(persistentDataPath + "/first_weapon"))
             {
-                File.Create(persistentDataPath + "/first_weapon");
+                File.Create(persistentDataPath + "/first_weapon").Dispose();
             }                       
 
             AudioSource.PlayClipAtPoint(equipSoundClip, Camera.main.transform.position, 1);

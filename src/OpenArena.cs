@@ -35,7 +35,7 @@ public class OpenArena : MonoBehaviour
 		{
 			arenaIntro = true;
 			// The firstArena marker makes the intro run only once per install.
-			File.Create (persistentDataPath + "/firstArena");
+			File.Create (persistentDataPath + "/firstArena").Dispose ();
 		}
 	}
 

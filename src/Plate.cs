@@ -129,7 +129,7 @@ public class Plate : MonoBehaviour {
 				{
 					if(!System.IO.File.Exists(persistentDataPath + "/hint_1_done"))
 					{
-						System.IO.File.Create(persistentDataPath + "/hint_1_done");
+						System.IO.File.Create(persistentDataPath + "/hint_1_done").Dispose();
 					}
 
 					if(globalControll)

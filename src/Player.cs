@@ -1037,7 +1037,7 @@ public class Player : MonoBehaviour
                         message.setMessage(languageManager.GetText(327), false, false);
                     }
                     // The explanation is shown only once. Creating the flag file marks it as seen.
-                    File.Create(persistentDataPath + "/first_debuff");
+                    File.Create(persistentDataPath + "/first_debuff").Dispose();
                 }
             }
         }
@@ -1924,7 +1924,7 @@ public class Player : MonoBehaviour
                                         quickTimeSolved = false;
                                         quickTimeRunning = false;
                                         File.Create(persistentDataPath +
-                                        "/QTE_Intro");
+                                        "/QTE_Intro").Dispose();
                                     }
                                 }
                             }

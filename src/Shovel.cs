@@ -22,7 +22,7 @@ public class Shovel : MonoBehaviour {
 	void OnMouseOver(){
 		// The one-second delay ignores clicks made right as the level loads.
 		if(Time.timeSinceLevelLoad > 1 && Input.GetMouseButtonDown(0)){
-			File.Create (Application.persistentDataPath + "/shovel");
+			File.Create (Application.persistentDataPath + "/shovel").Dispose ();
 			playerShovel.SetActive (true);
 			playerUIShovel.SetActive (true);
 			AudioSource.PlayClipAtPoint (shovelPickUp, Camera.main.transform.position);

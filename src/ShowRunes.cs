@@ -32,7 +32,7 @@ public class ShowRunes : MonoBehaviour {
 						message.setMessage ("Here you can see wich runes you already found!", false, false);
 						// Creating this file makes later frames take the else branch, so the
 						// message shows once.
-						File.Create (persistentDataPath + "/firstRune");
+						File.Create (persistentDataPath + "/firstRune").Dispose ();
 					}
 				}
 			} else {

@@ -216,7 +216,7 @@ public partial class StoryTeller : MonoBehaviour
                     // waits here.
                     if (!File.Exists(persistentDataPath + "/arenePetPart_1"))
                     {
-                        File.Create(persistentDataPath + "/arenePetPart_1");
+                        File.Create(persistentDataPath + "/arenePetPart_1").Dispose();
 
                         // With a cookie in hand the sequence jumps straight to the cookie feeding
                         // at step 11. Without one it releases the player at step 10, and the
@@ -398,8 +398,8 @@ public partial class StoryTeller : MonoBehaviour
                     fastTravel.travelEnabled = true;
 
                     //Save
-                    if (!File.Exists(persistentDataPath + "/pet_2_Done")) { File.Create(persistentDataPath + "/pet_2_Done"); }
-                    if (!File.Exists(persistentDataPath + "/arenaPetDone")) { File.Create(persistentDataPath + "/arenaPetDone"); }
+                    if (!File.Exists(persistentDataPath + "/pet_2_Done")) { File.Create(persistentDataPath + "/pet_2_Done").Dispose(); }
+                    if (!File.Exists(persistentDataPath + "/arenaPetDone")) { File.Create(persistentDataPath + "/arenaPetDone").Dispose(); }
                     arenaPetReward.SavePet();
 
                     if (globalControll) { globalControll.petScript_2 = arenaPetReward.gameObject.GetComponent<Pet>(); }
@@ -720,7 +720,7 @@ public partial class StoryTeller : MonoBehaviour
                                 em.enabled = true;
                                 characterWindow.charButtonActive = true;
 
-                                if (!File.Exists(persistentDataPath + "/BankGuy")) { File.Create(persistentDataPath + "/BankGuy"); }
+                                if (!File.Exists(persistentDataPath + "/BankGuy")) { File.Create(persistentDataPath + "/BankGuy").Dispose(); }
                             }
                         }
                     }
@@ -800,7 +800,7 @@ public partial class StoryTeller : MonoBehaviour
                 {
                    // Step 5 never advances. File.Create runs on each frame until the outer
                    // File.Exists check sees the marker and skips this block.
-                   File.Create(persistentDataPath + "/dungeonTypeIntro");
+                   File.Create(persistentDataPath + "/dungeonTypeIntro").Dispose();
                 }
             }
         }
@@ -914,7 +914,7 @@ public partial class StoryTeller : MonoBehaviour
                     storyTimer = 0f;
                     // Writing signInGuy ends the first-meeting branch for good. The saves that
                     // follow start the daily reward calendar from today.
-                    if (!File.Exists(persistentDataPath + "/signInGuy")) { File.Create(persistentDataPath + "/signInGuy"); }
+                    if (!File.Exists(persistentDataPath + "/signInGuy")) { File.Create(persistentDataPath + "/signInGuy").Dispose(); }
                     signInGuyIntro = 0f;
                     lockPlayer = false;
                     characterWindow.charButtonActive = true;
@@ -1104,7 +1104,7 @@ public partial class StoryTeller : MonoBehaviour
                         {
                             // On the day getPedoPet is set, the pet intro replaces the normal
                             // reward. This path pays no gold or gems and jumps to 10.
-                            if(!File.Exists(persistentDataPath + "/pedoPetInit")) { File.Create(persistentDataPath + "/pedoPetInit"); }
+                            if(!File.Exists(persistentDataPath + "/pedoPetInit")) { File.Create(persistentDataPath + "/pedoPetInit").Dispose(); }
                             pedoPetGO.SetActive(true);
                             storyTimer = 0f;
                             signInGuyIntro = 10f;
@@ -1168,7 +1168,7 @@ public partial class StoryTeller : MonoBehaviour
                         // cookies. Without a cookie the pet stays in that half-done state until a
                         // later click takes the 14 path.
                         pedoPet.SavePet();
-                        if (!File.Exists(persistentDataPath + "/pedoPetPart_1")) { File.Create(persistentDataPath + "/pedoPetPart_1"); }
+                        if (!File.Exists(persistentDataPath + "/pedoPetPart_1")) { File.Create(persistentDataPath + "/pedoPetPart_1").Dispose(); }
 
                         if (globalControll.cookies > 0)
                         {
@@ -1373,7 +1373,7 @@ public partial class StoryTeller : MonoBehaviour
                     smithStoryStep++;
                     // Written at the end of the dialogue, so quitting mid-dialogue replays the
                     // intro.
-                    if (!File.Exists(persistentDataPath + "/smith_intro_done")) { File.Create(persistentDataPath + "/smith_intro_done"); }
+                    if (!File.Exists(persistentDataPath + "/smith_intro_done")) { File.Create(persistentDataPath + "/smith_intro_done").Dispose(); }
                     lockPlayer = false;
                 }
             }
@@ -1651,7 +1651,7 @@ public partial class StoryTeller : MonoBehaviour
                 if (storyTimer > 7f)
                 {
                     // The first-run marker is written here, after the first crypt visit.
-                    if (!File.Exists(persistentDataPath + "/firstRunDone")) { File.Create(persistentDataPath + "/firstRunDone"); }
+                    if (!File.Exists(persistentDataPath + "/firstRunDone")) { File.Create(persistentDataPath + "/firstRunDone").Dispose(); }
                     cryptActive = false;
                     message.setMessage(languageManager.GetText(10), false, false);
                     storyTimer = 0f;
@@ -1978,7 +1978,7 @@ public partial class StoryTeller : MonoBehaviour
                 // make.
                 if (globalControll.playerLevel == 2)
                 {
-                    if (!File.Exists(persistentDataPath + "/priest_intro_done")) { File.Create(persistentDataPath + "/priest_intro_done"); }
+                    if (!File.Exists(persistentDataPath + "/priest_intro_done")) { File.Create(persistentDataPath + "/priest_intro_done").Dispose(); }
                     fastTravel.travelEnabled = true;
                     cryptActive = true;
                     levelUpArrow.SetActive(false);
@@ -2142,7 +2142,7 @@ public partial class StoryTeller : MonoBehaviour
                 }
                 if (storyTimer > 2f)
                 {
-                    if (!File.Exists(persistentDataPath + "/food_Intro")) { File.Create(persistentDataPath + "/food_Intro"); }
+                    if (!File.Exists(persistentDataPath + "/food_Intro")) { File.Create(persistentDataPath + "/food_Intro").Dispose(); }
                     globalControll.lockInput = false;
                     lockPlayer = false;
                     handleMenus.closeButtonEnable = true;
@@ -2235,7 +2235,7 @@ public partial class StoryTeller : MonoBehaviour
             {
                 if (handleMenus.activeMenu == HandleMenus.ACTIVEMENU.quests)
                 {
-                    if (!File.Exists(Application.persistentDataPath + "/gotQuests")) { File.Create(Application.persistentDataPath + "/gotQuests"); }
+                    if (!File.Exists(Application.persistentDataPath + "/gotQuests")) { File.Create(Application.persistentDataPath + "/gotQuests").Dispose(); }
 
                     // Assumes exactly three UI quest slots, as all the other uiQuests code does.
                     uiQuests[0].questIntroDone = true;
@@ -2271,7 +2271,7 @@ public partial class StoryTeller : MonoBehaviour
                     handleMenus.closeButtonEnable = true;
                     cryptActive = true;
                     arrow.SetTarget(arrow.transform.position);
-                    if (!File.Exists(persistentDataPath + "/quest_Intro")) { File.Create(persistentDataPath + "/quest_Intro"); }
+                    if (!File.Exists(persistentDataPath + "/quest_Intro")) { File.Create(persistentDataPath + "/quest_Intro").Dispose(); }
 
                     MainQuestText.text = languageManager.GetText(491);
                     MainQuestReqText.text = languageManager.GetText(492);
@@ -2486,7 +2486,7 @@ public partial class StoryTeller : MonoBehaviour
                 }
                 if (storyTimer > 2f)
                 {
-                    if (!File.Exists(persistentDataPath + "/shop_Intro")) { File.Create(persistentDataPath + "/shop_Intro"); }
+                    if (!File.Exists(persistentDataPath + "/shop_Intro")) { File.Create(persistentDataPath + "/shop_Intro").Dispose(); }
                     fastTravel.travelEnabled = true;
                     fastTravel.bestGo.SetActive(true);
                     ParticleSystem ps = fastTravel.bestGo.GetComponentInChildren<ParticleSystem>();
@@ -3009,7 +3009,7 @@ public partial class StoryTeller : MonoBehaviour
                 }
                 if (storyTimer > .5f)
                 {
-                    if (!File.Exists(persistentDataPath + "/smithDone")) { File.Create(persistentDataPath + "/smithDone"); }
+                    if (!File.Exists(persistentDataPath + "/smithDone")) { File.Create(persistentDataPath + "/smithDone").Dispose(); }
 
                     fastTravel.smithGo.SetActive(true);
                     ParticleSystem ps = fastTravel.smithGo.GetComponentInChildren<ParticleSystem>();
@@ -3161,7 +3161,7 @@ public partial class StoryTeller : MonoBehaviour
 
                 if (storyTimer > .5f)
                 {
-                    if (!File.Exists(persistentDataPath + "/petIntroDone")) { File.Create(persistentDataPath + "/petIntroDone"); }
+                    if (!File.Exists(persistentDataPath + "/petIntroDone")) { File.Create(persistentDataPath + "/petIntroDone").Dispose(); }
                     lockPlayer = false;
                     cryptActive = true;
                     message.setMessage(languageManager.GetText(83), false, false);
@@ -3410,7 +3410,7 @@ public partial class StoryTeller : MonoBehaviour
                     handleMenus.closeButtonEnable = true;
                     // Unlike most markers, this one is created without an existence check. It is
                     // reached once, because the step moves on in the same call.
-                    File.Create(persistentDataPath + "/churchman");
+                    File.Create(persistentDataPath + "/churchman").Dispose();
                     skillUpgradeButton.SetActive(false);
                     fastTravel.fatherGo.SetActive(true);
                     ParticleSystem ps = fastTravel.fatherGo.GetComponentInChildren<ParticleSystem>();
@@ -3593,7 +3593,7 @@ public partial class StoryTeller : MonoBehaviour
                     storyTimer = 0f;
                     storyStep = 109.9f;
                     lockPlayer = false;
-                    if (!File.Exists(persistentDataPath + "/arenaIntroDone")) { File.Create(persistentDataPath + "/arenaIntroDone"); }
+                    if (!File.Exists(persistentDataPath + "/arenaIntroDone")) { File.Create(persistentDataPath + "/arenaIntroDone").Dispose(); }
                     characterWindow.charButtonActive = true;
                     fastTravel.travelEnabled = true;
                     fastTravel.arenaGo.SetActive(true);
@@ -3728,7 +3728,7 @@ public partial class StoryTeller : MonoBehaviour
                     storyTimer = 0f;
                     storyStep++;
                     lockPlayer = false;
-                    if (!File.Exists(persistentDataPath + "/bookFound")) { File.Create(persistentDataPath + "/bookFound"); }
+                    if (!File.Exists(persistentDataPath + "/bookFound")) { File.Create(persistentDataPath + "/bookFound").Dispose(); }
                 }
             }
 
@@ -3957,13 +3957,13 @@ public partial class StoryTeller : MonoBehaviour
                             cryptActive = true;
                             lockPlayer = false;
                             fastTravel.travelEnabled = true;
-                            if (!File.Exists(persistentDataPath + "/oldBookStory")) { File.Create(persistentDataPath + "/oldBookStory"); }
+                            if (!File.Exists(persistentDataPath + "/oldBookStory")) { File.Create(persistentDataPath + "/oldBookStory").Dispose(); }
                         }
 
                     }
                     else
                     {
-                        if (!File.Exists(persistentDataPath + "/oldBookStory")) { File.Create(persistentDataPath + "/oldBookStory"); }
+                        if (!File.Exists(persistentDataPath + "/oldBookStory")) { File.Create(persistentDataPath + "/oldBookStory").Dispose(); }
                         // With cookies the step jumps to 130.1, which moves to 131 only once the
                         // player is locked or clicks the elder. The quest text at 130 is skipped.
                         storyStep = 130.1f;
@@ -4254,7 +4254,7 @@ public partial class StoryTeller : MonoBehaviour
                 {
                     petUpgradeArrow.SetActive(false);
                     message.setMessage(languageManager.GetText(134), false, false);
-                    if (!File.Exists(persistentDataPath + "/petDone")) { File.Create(persistentDataPath + "/petDone"); }
+                    if (!File.Exists(persistentDataPath + "/petDone")) { File.Create(persistentDataPath + "/petDone").Dispose(); }
                     petUpgrade.SetActive(true);
                     firstPet.followPlayer = true;
                     pet_1.followPlayer = true;
@@ -4978,8 +4978,8 @@ public partial class StoryTeller : MonoBehaviour
                 {
                     storyTimer = 0f;
                     arenaEntrance.arenaEnable = true;
-                    if (!File.Exists(persistentDataPath + "/swampDone")) { File.Create(persistentDataPath + "/swampDone"); }
-                    if (!File.Exists(persistentDataPath + "/swampAttackDone")) { File.Create(persistentDataPath + "/swampAttackDone"); }
+                    if (!File.Exists(persistentDataPath + "/swampDone")) { File.Create(persistentDataPath + "/swampDone").Dispose(); }
+                    if (!File.Exists(persistentDataPath + "/swampAttackDone")) { File.Create(persistentDataPath + "/swampAttackDone").Dispose(); }
                     // Jumps to step 200. Both swampDone and swampAttackDone are written, and step
                     // 200 reads them to choose the follow-up dialogue.
                     storyStep = 200f;
@@ -5219,8 +5219,8 @@ public partial class StoryTeller : MonoBehaviour
             else if (storyStep == 199f)
             {
                 // The failed-swamp markers make step 200 choose the failure dialogue.
-                if (!File.Exists(persistentDataPath + "/swampFailed")) { File.Create(persistentDataPath + "/swampFailed"); }
-                if (!File.Exists(persistentDataPath + "/swampAttackDone")) { File.Create(persistentDataPath + "/swampAttackDone"); }
+                if (!File.Exists(persistentDataPath + "/swampFailed")) { File.Create(persistentDataPath + "/swampFailed").Dispose(); }
+                if (!File.Exists(persistentDataPath + "/swampAttackDone")) { File.Create(persistentDataPath + "/swampAttackDone").Dispose(); }
 
                 cryptActive = true;
                 lockPlayer = false;
@@ -5363,7 +5363,7 @@ public partial class StoryTeller : MonoBehaviour
             {
                 if (storyTimer > .5f)
                 {
-                    if (!File.Exists(persistentDataPath + "/swampDoneOldManMessage")) { File.Create(persistentDataPath + "/swampDoneOldManMessage"); }
+                    if (!File.Exists(persistentDataPath + "/swampDoneOldManMessage")) { File.Create(persistentDataPath + "/swampDoneOldManMessage").Dispose(); }
                     MainQuestText.text = languageManager.GetText(442);
                     MainQuestReqText.text = languageManager.GetText(443);
                     message.setMessage(languageManager.GetText(441), false, false);
@@ -5397,7 +5397,7 @@ public partial class StoryTeller : MonoBehaviour
             {
                 if (storyTimer > .5f)
                 {
-                    if (!File.Exists(persistentDataPath + "/swampDonePriestMessage")) { File.Create(persistentDataPath + "/swampDonePriestMessage"); }
+                    if (!File.Exists(persistentDataPath + "/swampDonePriestMessage")) { File.Create(persistentDataPath + "/swampDonePriestMessage").Dispose(); }
                     message.setMessage(languageManager.GetText(435), false, false);
                     storyTimer = 0f;
                     storyStep = 200f;
@@ -5428,7 +5428,7 @@ public partial class StoryTeller : MonoBehaviour
             {
                 if (storyTimer > .5f)
                 {
-                    if (!File.Exists(persistentDataPath + "/swampDonePriestMessage")) { File.Create(persistentDataPath + "/swampDonePriestMessage"); }
+                    if (!File.Exists(persistentDataPath + "/swampDonePriestMessage")) { File.Create(persistentDataPath + "/swampDonePriestMessage").Dispose(); }
                     message.setMessage(languageManager.GetText(446), false, false);
                     storyTimer = 0f;
                     storyStep = 200f;
@@ -5461,7 +5461,7 @@ public partial class StoryTeller : MonoBehaviour
             {
                 if (storyTimer > .5f)
                 {
-                    if (!File.Exists(persistentDataPath + "/swampDoneOldManMessage")) { File.Create(persistentDataPath + "/swampDoneOldManMessage"); }
+                    if (!File.Exists(persistentDataPath + "/swampDoneOldManMessage")) { File.Create(persistentDataPath + "/swampDoneOldManMessage").Dispose(); }
                     MainQuestText.text = languageManager.GetText(442);
                     MainQuestReqText.text = languageManager.GetText(443);
                     message.setMessage(languageManager.GetText(452), false, false);
@@ -5490,7 +5490,7 @@ public partial class StoryTeller : MonoBehaviour
                 endScenePlayerAnimator.SetBool("Walk", true);
                 storyTimer = 0f;
                 storyStep++;
-                if (!File.Exists(persistentDataPath + "/OutroDone")) { File.Create(persistentDataPath + "/OutroDone"); }
+                if (!File.Exists(persistentDataPath + "/OutroDone")) { File.Create(persistentDataPath + "/OutroDone").Dispose(); }
             }
             else if (storyStep == 251f)
             {
@@ -5828,9 +5828,9 @@ public partial class StoryTeller : MonoBehaviour
                     // again.
                     rune = false;
                     lockPlayer = false;
-                    if (File.Exists(persistentDataPath + "/Rune_1") && !File.Exists(persistentDataPath + "/Rune_1_Intro_Done")) { File.Create(persistentDataPath + "/Rune_1_Intro_Done"); }
-                    else if (File.Exists(persistentDataPath + "/Rune_2") && !File.Exists(persistentDataPath + "/Rune_2_Intro_Done")) { File.Create(persistentDataPath + "/Rune_2_Intro_Done"); }
-                    else if (File.Exists(persistentDataPath + "/Rune_3") && !File.Exists(persistentDataPath + "/Rune_3_Intro_Done")) { File.Create(persistentDataPath + "/Rune_3_Intro_Done"); }
+                    if (File.Exists(persistentDataPath + "/Rune_1") && !File.Exists(persistentDataPath + "/Rune_1_Intro_Done")) { File.Create(persistentDataPath + "/Rune_1_Intro_Done").Dispose(); }
+                    else if (File.Exists(persistentDataPath + "/Rune_2") && !File.Exists(persistentDataPath + "/Rune_2_Intro_Done")) { File.Create(persistentDataPath + "/Rune_2_Intro_Done").Dispose(); }
+                    else if (File.Exists(persistentDataPath + "/Rune_3") && !File.Exists(persistentDataPath + "/Rune_3_Intro_Done")) { File.Create(persistentDataPath + "/Rune_3_Intro_Done").Dispose(); }
 
                     rune_StoryStep++;
                 }

@@ -102,7 +102,7 @@ public class UpgradeSword : MonoBehaviour {
 			// file, so it does not raise the price.
 			if(!File.Exists (persistentDataPath + "/firstUpgrade")){
 				globalControll.WeaponAgility = globalControll.WeaponAgility + 1;
-				File.Create (persistentDataPath + "/firstUpgrade");
+				File.Create (persistentDataPath + "/firstUpgrade").Dispose ();
 				globalControll.SaveWeapon ();
 				AudioSource.PlayClipAtPoint (hammer, Camera.main.transform.position, 0.5f);
 				Save ();
@@ -126,7 +126,7 @@ public class UpgradeSword : MonoBehaviour {
 		if(storyTeller.storyStep >82 && globalControll != null && !message.show){
 			if(!File.Exists (Application.persistentDataPath + "/firstUpgrade")){
 				globalControll.weaponStrenght = globalControll.weaponStrenght + 1;
-				File.Create (Application.persistentDataPath + "/firstUpgrade");
+				File.Create (Application.persistentDataPath + "/firstUpgrade").Dispose ();
 				globalControll.SaveWeapon ();
 				AudioSource.PlayClipAtPoint (hammer, Camera.main.transform.position, 0.5f);
 				Save ();

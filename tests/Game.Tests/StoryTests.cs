@@ -1510,7 +1510,8 @@ public class StoryTests : LoggedTest
 		TapAt(new Vector2(0f, -4f));
 		EngineHost.RunSeconds(0.2f);
 		Assert.True(knight.anim.GetBool("die"));
-		Assert.True(Saved("InjuredKnight"));
+		// an empty marker, closed again, so that the cloud save can read it
+		Assert.Empty(File.ReadAllBytes(PathOf("InjuredKnight")));
 		// held until the last line
 		Assert.True(gc.lockPlayer);
 		EngineHost.RunSeconds(3f);
