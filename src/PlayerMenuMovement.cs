@@ -125,7 +125,7 @@ public class PlayerMenuMovement : MonoBehaviour
         {
             // Besides a held touch, these story step ranges and arena pet steps keep the joystick
             // branch active so movement can happen during those scripted parts.
-            if ((Input.GetMouseButton(0) || (storyTeller.storyStep >= 60 && storyTeller.storyStep <= 62) || (storyTeller.storyStep >= 109.3f && storyTeller.storyStep <= 109.51f) || (storyTeller.storyStep >= 122 && storyTeller.storyStep <= 129) || (storyTeller.storyStep >= 131 && storyTeller.storyStep <= 133) || (storyTeller.arenaPetStoryStep >= 2 && storyTeller.arenaPetStoryStep <= 4) || (storyTeller.arenaPetStoryStep == 11)))
+            if ((Input.GetMouseButton(0) || (storyTeller.storyStep >= 60 && storyTeller.storyStep <= 62) || (storyTeller.storyStep >= 109.3f && storyTeller.storyStep <= 109.51f) || (storyTeller.storyStep >= 122 && storyTeller.storyStep <= 129) || (storyTeller.storyStep >= 131 && storyTeller.storyStep <= 133) || (storyTeller.storyStep == 187) || (storyTeller.arenaPetStoryStep >= 2 && storyTeller.arenaPetStoryStep <= 4) || (storyTeller.arenaPetStoryStep == 11)))
             {
                 mouseClickCounter += Time.deltaTime;
 

@@ -384,8 +384,8 @@ public class StoryTests : LoggedTest
 		Tap(v);
 		Said(v, 429);
 		Tap(v);
-		EngineHost.RunSeconds(1.5f);
-		Assert.True(s.playerTorch.activeSelf);
+		Until(() => s.playerTorch.activeSelf, 5f);
+		Assert.Equal(1.5f, v.player.transform.position.x);
 		EngineHost.Click(s.fuse);
 		Said(v, 430);
 		Assert.True(s.fuseParticles.activeSelf);
@@ -483,7 +483,7 @@ public class StoryTests : LoggedTest
 		s.pet_1.skillImage = Go("PetSkill");
 		s.pet_1.exitDungeonPosTrans = Go("PetExitPos").transform;
 		s.playerSwampFirePos.position = new Vector3(0f, 0f, -10f);
-		s.swampFailPlayerPos.transform.position = new Vector3(0f, 0f, -10f);
+		s.swampFailPlayerPos.transform.position = new Vector3(1.5f, 0f, -10f);
 		Npc(v, "SwampGuard", -2f);
 		Npc(v, "PlayerCannon", 2f);
 		s.swampGuard = v.npcs["SwampGuard"];
