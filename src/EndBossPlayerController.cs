@@ -134,6 +134,7 @@ public class EndBossPlayerController : MonoBehaviour {
 								AudioSource.PlayClipAtPoint (moveSound, Camera.main.transform.position, 1f);
 								soundPlayed = true;
 							}
+							playerAnimator.SetBool ("Walk", true);
 						}
 						transform.position = Vector2.Lerp (transform.position, endPlattform_3.symbol.transform.position, Time.deltaTime * 4f);
 						if (Vector2.Distance (transform.position, endPlattform_3.symbol.transform.position) < 0.1f) {
@@ -285,7 +286,7 @@ public class EndBossPlayerController : MonoBehaviour {
 
 				endBossController.AddDamage (damageValue);
 			} else if (attackStep == 1) {
-				if (timer > 0.3f) {
+				if (timer > 0.1f) {
 					endBossEntityRenderer.Color = Color.red;
 					endBossGo.transform.position+=Random.insideUnitSphere*0.1f;
 					shake.shake = 0.3f;
