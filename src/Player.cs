@@ -3190,12 +3190,10 @@ public class Player : MonoBehaviour
                                                     Camera.main.GetComponent<CameraShake>().shake = 0.5f;
                                                     AudioSource.PlayClipAtPoint(hitSounds[Random.Range(0, hitSounds.Length)], Camera.main.transform.position, 0.5f);
 
-                                                    // GetDamage() is divided by 100 with integer
-                                                    // division and then scaled by (100 − total agility).
-                                                    // For example, 250 with agility 10 gives 2 × 90 =
-                                                    // 180. Damage below 100 becomes 0 here and ends up
-                                                    // as 1 at minimum.
-                                                    enemyDamage = (int)(attackedEnemy.GetDamage() / 100) * (100 - (agility + globalControll.WeaponAgility));
+                                                    // GetDamage() is divided by 100 and scaled by
+                                                    // (100 − total agility), as Enemy scales it. For
+                                                    // example, 250 with agility 10 gives 2.5 × 90 = 225.
+                                                    enemyDamage = (int)(attackedEnemy.GetDamage() / 100f * (100 - (agility + globalControll.WeaponAgility)));
                                                     enemyDamage = Random.Range(enemyDamage - (int)(attackedEnemy.agility / 2), enemyDamage + (int)(attackedEnemy.agility / 2));
 
                                                     // quick time
@@ -3216,12 +3214,12 @@ public class Player : MonoBehaviour
                                                             setHitColor = true;
                                                             colorSet = false;
                                                             animator.SetBool("Block", true);
-                                                            shieldPower = 0;
                                                             if (!damageTextGo.activeSelf)
                                                             {
                                                                 damageTextGo.SetActive(true);
                                                                 damageText.SetText((int)shieldPower, true, false, false);
                                                             }
+                                                            shieldPower = 0;
                                                         }
                                                         if (globalControll)
                                                         {

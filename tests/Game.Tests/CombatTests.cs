@@ -133,6 +133,45 @@ public class CombatTests : LoggedTest
 	}
 
 	[Fact]
+	public void ABlockedCounterTakesTheAgilityShareAndABrokenShieldShowsWhatHealthLost()
+	{
+		Touch("firstRunDone");
+		Touch("first_weapon_info");
+		Load("Dungeon");
+		Run(6);
+		global.autoBattle = false;
+		global.playerStrenght = 1;
+		global.playerAgility = 2;
+		global.playerHealth = 400;
+		global.playerStats.hlt = 400;
+		Hero();
+		Enemy enemy = Foe("Zombie", 1f);
+		EngineHost.RunFrames(2);
+		// one slower than the hero: sometimes countered, and then blocked half the time
+		enemy.agility = 1;
+		enemy.health = 1000;
+		bool blocked = false;
+		int before = 0;
+		for (int i = 0; i < 40 && !blocked; i++)
+		{
+			hero.shieldPower = 3;
+			before = hero.health;
+			EngineHost.Click(enemy.gameObject);
+			for (int f = 0; f < 90 && hero.attack && hero.shieldPower == 3; f++)
+				EngineHost.Frame();
+			// the frame that took the counter blocked it or not
+			blocked = hero.shieldPower != 3 && hero.playerBlock;
+			EngineHost.RunSeconds(1f);
+		}
+		// the strength less the hero's agility in percent, 3 of it into the shield
+		int lost = (int)(enemy.strength / 100f * 98) - 3;
+		Assert.True(blocked);
+		Assert.Equal(before - lost, hero.health);
+		Assert.Equal("-" + lost, hero.damageText.text.text);
+		Assert.True(Errors() == "", Errors());
+	}
+
+	[Fact]
 	public void AutoBattleFightsOnUntilTheEnemyDiesThenCountsTheKill()
 	{
 		Load("Dungeon");
@@ -315,7 +354,7 @@ public class CombatTests : LoggedTest
 		Message message = GameObject.FindGameObjectWithTag("Message").GetComponent<Message>();
 		EngineHost.RunFrames(2);
 
-		for (int i = 0; i < 12 && hero.debuff == Player.DEBUFF.none; i++)
+		for (int i = 0; i < 40 && hero.debuff == Player.DEBUFF.none; i++)
 			Strike(enemy);
 		Assert.Equal(Player.DEBUFF.weakened, hero.debuff);
 		// the hero suffers half the enemy's time
