@@ -1007,7 +1007,6 @@ public class Enemy : MonoBehaviour
                         transform.localScale = rightScale;
 
 
-                        attackPointPosTemp = attackPointPos;
                         attackPoint.transform.localPosition = attackPointPos;
 
                     }
@@ -1015,6 +1014,7 @@ public class Enemy : MonoBehaviour
                     {
                         transform.localScale = leftScale;
 
+                        attackPointPosTemp = attackPointPos;
                         attackPointPosTemp.x = -attackPointPos.x;
                         attackPoint.transform.localPosition = attackPointPosTemp;
                     }
@@ -1984,9 +1984,6 @@ public class Enemy : MonoBehaviour
 
             critRandom = a * 10 * 2;
             critRandom = Random.Range(a, 101);
-            // Only this last roll is used. It runs 0 to 100 inclusive, so a crit is a 1 in 101
-            // chance.
-            critRandom = Random.Range(0, 101);
 
             if (critRandom == 100)
             {
