@@ -751,11 +751,11 @@ public class LootObject : MonoBehaviour
 
                 if (!poolLoot)
                 {
-                    // Empty and enemy results never stay as pickups. Enemy and enemy_1 outside the
-                    // start room become a spawned enemy. Note that enemy_2 never spawns.
+                    // Empty and enemy results never stay as pickups. Enemy results outside the
+                    // start room become a spawned enemy.
                     if (type == TYPE.none || type == TYPE.none_1 || type == TYPE.none_2 || type == TYPE.none_3 || type == TYPE.none_4 || type == TYPE.none_5 || type == TYPE.none_6 || type == TYPE.enemy || type == TYPE.enemy_1 || type == TYPE.enemy_2)
                     {
-                        if ((type == TYPE.enemy && !dungeonRoom.startRoom) || (type == TYPE.enemy_1 && !dungeonRoom.startRoom))
+                        if ((type == TYPE.enemy && !dungeonRoom.startRoom) || (type == TYPE.enemy_1 && !dungeonRoom.startRoom) || (type == TYPE.enemy_2 && !dungeonRoom.startRoom))
                         {
                             // The enemy count is raised before spawning. OnTriggerEnter2D lowers
                             // it again if the spawned enemy is cleared during the first second.
