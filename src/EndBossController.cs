@@ -691,11 +691,9 @@ public class EndBossController : MonoBehaviour {
 					secondCamera.orthographicSize = Mathf.Lerp (secondCamera.orthographicSize, orthograpicTargetSize, Time.deltaTime);					
 				}
 
-				// The distance is checked against lightTargetPos but the lerp moves toward
-				// fightCameraTargetPos; the snap below only fires within 0.01 of lightTargetPos.
 				if (Vector2.Distance (lightGO.transform.position, lightTargetPos.position) > 0.05f) {
 					lightGO.transform.position = Vector2.Lerp (lightGO.transform.position, 
-						fightCameraTargetPos.position, Time.deltaTime);					
+						lightTargetPos.position, Time.deltaTime);					
 				}
 
 				if (Vector2.Distance (lightGO.transform.position, lightTargetPos.position) < 0.01f) {

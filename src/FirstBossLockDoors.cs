@@ -1160,9 +1160,10 @@ public class FirstBossLockDoors : MonoBehaviour {
 
             if (timer > .3f)
             {
-                // Unlike the other messages, this one calls languageManager without checking for
-                // null. It throws if no object tagged "Language" was found in Start.
-                message.setMessage(languageManager.GetText(229), false, false);
+                if (languageManager)
+                {
+                    message.setMessage(languageManager.GetText(229), false, false);
+                }
                 timer = 0;
                 gameController.lockPlayer = false;
                 // fatBossRoomCollider is turned on again, so the player entering it sets state_32
