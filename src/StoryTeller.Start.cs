@@ -315,10 +315,7 @@ public partial class StoryTeller : MonoBehaviour {
 					mainPotions.potionsLocked = false;
 				}
 				if(File.Exists(persistentDataPath + "/pet_1.xml")){
-					// This block turns the bank guy off, but any later marker block turns him back
-					// on, so only a save whose furthest marker is the first pet file ends with him
-					// disabled.
-					handleMenus.bankGuyEnabled = false;
+					handleMenus.bankGuyEnabled = true;
 					foodPanel.SetActive(true);
 					potionsShopGo.SetActive(true);
 					smithActive = true;

@@ -4838,9 +4838,8 @@ public partial class StoryTeller : MonoBehaviour
                 {
                     swampTheme.volume -= .1f * Time.deltaTime;
                     swampCam.transform.rotation = Quaternion.Lerp(swampCam.transform.rotation, MainCamGO.transform.rotation, 2f * Time.deltaTime );
-                    // Uses Vector2.Lerp, so z is dropped from the camera position. The snap at the
-                    // end of this stage then copies the main camera's full position.
-                    swampCam.transform.position = Vector2.Lerp(swampCam.transform.position, MainCamGO.transform.position, 2f * Time.deltaTime);
+                    // The snap at the end of this stage copies the main camera's full position.
+                    swampCam.transform.position = Vector3.Lerp(swampCam.transform.position, MainCamGO.transform.position, 2f * Time.deltaTime);
                     swampCam.orthographicSize = Mathf.Lerp(swampCam.orthographicSize, 4.6f, 2f * Time.deltaTime);
 
                     if (Vector2.Distance(swampCam.transform.position, MainCamGO.transform.position) <= 0.05f && swampCam.orthographicSize <= 4.605f)
@@ -5240,11 +5239,11 @@ public partial class StoryTeller : MonoBehaviour
                 uiQuests[1].gameObject.SetActive(true);
                 uiQuests[2].gameObject.SetActive(true);
                 characterWindow.charButtonActive = true;
-                arenaEntrance.arenaGuyEnable = false;
-                smithGo.SetActive(false);
-                father.SetActive(false);
-                shopGo.SetActive(false);
-                loginGo.SetActive(false);
+                arenaEntrance.arenaGuyEnable = true;
+                smithGo.SetActive(true);
+                father.SetActive(true);
+                shopGo.SetActive(true);
+                loginGo.SetActive(true);
                 swampFailHole.SetActive(true);
 
                 storyStep++;
@@ -5678,7 +5677,7 @@ public partial class StoryTeller : MonoBehaviour
                     }
                 }
 
-                else if (storyStep == 109.9f && !message.show)
+                else if (storyStep == 109.91f && !message.show)
                 {
                     if (!message.show)
                     {
