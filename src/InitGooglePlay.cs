@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
@@ -27,6 +28,21 @@ public class InitGooglePlay : MonoBehaviour {
 	bool saveToCloud = false;
 	bool loadFromCloud = false;
 	public bool logedIn;
+
+	/// <summary>
+	/// Lets the cloud save deserialize only as the dictionary of files that SavedGameOpened writes:
+	/// the dictionary, its entries and the core library's string comparer. Any other type throws.
+	/// </summary>
+	sealed class CloudSaveBinder : SerializationBinder {
+		public override Type BindToType(string assemblyName, string typeName) {
+			Type type = Type.GetType(typeName + ", " + assemblyName);
+			if(type == typeof(Dictionary<string, byte[]>) || type == typeof(KeyValuePair<string, byte[]>)
+				|| (type != null && type.Assembly == typeof(string).Assembly && typeof(IEqualityComparer<string>).IsAssignableFrom(type))) {
+				return type;
+			}
+			throw new SerializationException("Unexpected type in cloud save: " + typeName);
+		}
+	}
 
 	// Use this for initialization
 	public void Start() {
@@ -168,10 +184,17 @@ public class InitGooglePlay : MonoBehaviour {
 		if(status == SavedGameRequestStatus.Success) {
 			MemoryStream memStream = new MemoryStream();
 			BinaryFormatter binForm = new BinaryFormatter();
+			binForm.Binder = new CloudSaveBinder();
 			memStream.Write(data, 0, data.Length);
 			memStream.Position = 0;
 
-			dictionary = binForm.Deserialize(memStream) as Dictionary<string, byte[]>;
+			// A save that holds no files yet (no bytes), or anything but the file dictionary,
+			// loads no files.
+			try {
+				dictionary = binForm.Deserialize(memStream) as Dictionary<string, byte[]> ?? new Dictionary<string, byte[]>();
+			} catch(SerializationException) {
+				dictionary = new Dictionary<string, byte[]>();
+			}
 
 			for(int i = 0; i < dictionary.Count; i++) {
 				string fileName = dictionary.ElementAt(i).Key;

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-public class ShopTests : GameTest
+public class ShopTests : LoggedTest
 {
 	public ShopTests()
 	{
@@ -262,6 +262,17 @@ public class ShopTests : GameTest
 			google.LoadFromCloud();
 			EngineHost.RunSeconds(1f);
 			Assert.Equal(250, ReadSave<int>("gold.xml"));
+
+			// a save opened but never written, or one that holds a single number, loads no files
+			string blob = Directory.GetFiles(cloud).Single();
+			foreach (byte[] data in new[] { new byte[0], File.ReadAllBytes(PathOf("gold.xml")) })
+			{
+				File.WriteAllBytes(blob, data);
+				google.LoadFromCloud();
+				EngineHost.RunSeconds(1f);
+				Assert.Equal(250, ReadSave<int>("gold.xml"));
+			}
+			NoErrors();
 			EngineHost.Reset();
 			Assert.Equal(250, MakeGlobal().playerGold);
 		}
