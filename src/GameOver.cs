@@ -391,9 +391,9 @@ public class GameOver : MonoBehaviour
         {
             if (globalControll)
             {
-                // The check uses GlobalControll's diamonds, but the price is taken from
-                // gameController.playerGems.
-                if (globalControll.diamonds >= diamondsCost)
+                // The run's gems pay the price; GameController copies them to GlobalControll on
+                // its next tick.
+                if (gameController.playerGems >= diamondsCost)
                 {
                     gameController.playerGems -= diamondsCost;
                     // Update picks up this flag on its next frame to play the effect, double the

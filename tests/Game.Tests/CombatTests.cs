@@ -856,6 +856,12 @@ public class CombatTests : LoggedTest
 		over.ReviveDiamonts();
 		EngineHost.RunSeconds(0.2f);
 		Assert.Equal(20, over.diamondsCost);
+		// with fewer gems left in the run than the price, a press revives nothing
+		hero.health = 0;
+		gc.playerGems = 15;
+		over.ReviveDiamonts();
+		Assert.Equal(0, hero.health);
+		Assert.Equal(15, gc.playerGems);
 
 		// the next level, dungeon 3: the doubled price of one level, 2 × 5 × 3
 		over = LevelWithDefeat("Dungeon", 3);
