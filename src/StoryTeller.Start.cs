@@ -153,7 +153,6 @@ public partial class StoryTeller : MonoBehaviour {
 						characterWindow.levelUpGo.SetActive(true);
 						characterWindow.goldGo.SetActive(true);
 					}
-				}
 					
 					
 				if(File.Exists(persistentDataPath + "/smith_intro_done")){
@@ -923,3 +922,4 @@ public partial class StoryTeller : MonoBehaviour {
 			}
 		}
 	}
+}

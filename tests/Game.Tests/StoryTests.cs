@@ -58,6 +58,10 @@ public class StoryTests : LoggedTest
 			Assert.True(set.step == v.story.storyStep, name + " -> " + v.story.storyStep);
 			Assert.True(set.village(v), name + errors);
 		}
+		// without GlobalControll no marker is read: the story starts from the beginning
+		ClearSave();
+		Touch("food_Intro");
+		Assert.Equal(0f, LoadVillage(v => v.global.gameObject.tag = "Untagged").story.storyStep);
 		NoErrors();
 	}
 
