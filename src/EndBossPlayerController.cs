@@ -149,8 +149,9 @@ public class EndBossPlayerController : MonoBehaviour {
 				} else if (currentPlattform == 3) {
 					if (player.endUseSwirl) {
 						int swirlValue = (int)(globalControll.swirlAttack.power);
-						health -= swirlValue;
-						endBossController.AddDamage (damageValue);
+						// The boss takes the swirl's power once.
+						player.endUseSwirl = false;
+						endBossController.AddDamage (swirlValue);
 					}
 					if (mouseOverEndBoss.overEndBoss) {
 						if (endBossController.trowPlayer) {
