@@ -501,14 +501,14 @@ public class GameController : MonoBehaviour {
 																if (SceneManager.GetActiveScene ().name != "FirstRun1_2") {
 																	if (keySet == false) {
 																		// change into key
-																		while (keyRand == gateRand) {
+																		while (keyRand == gateRand && objects.Length > 1) {
 																			keyRand = Random.Range (0, objects.Length);
 																		}
 
 																		// runeRand is seeded with the key's index so the
 																		// rune loop must redraw.
 																		runeRand = keyRand;
-																		if (objects.Length != 0) {
+																		if (objects.Length > 1) {
 																			if (objects [keyRand]) {
 																				LootObject lootObject = objects [keyRand].GetComponent<LootObject> ();
 																				// Only the key swaps its sprite. The runes change
@@ -568,12 +568,12 @@ public class GameController : MonoBehaviour {
 																				if (SceneManager.GetActiveScene ().name != "FirstRun1_2") {
 																					if (runeSet == false) {
 																						// runeRand starts as keyRand, so it is redrawn until
-																						// it hits neither the gate nor the key. This needs
-																						// at least three tagged objects.
-																						while (runeRand == gateRand || runeRand == keyRand) {
+																						// it hits neither the gate nor the key. With fewer
+																						// than three tagged objects no rune is placed.
+																						while ((runeRand == gateRand || runeRand == keyRand) && objects.Length > 2) {
 																							runeRand = Random.Range (0, objects.Length);
 																						}
-																						if (objects.Length != 0) {
+																						if (objects.Length > 2) {
 																							if (objects [runeRand]) {
 																								LootObject lootObject = objects [runeRand].GetComponent<LootObject> ();
 																								lootObject.type = LootObject.TYPE.rune_1;
@@ -611,10 +611,10 @@ public class GameController : MonoBehaviour {
 																			if (SceneManager.GetActiveScene ().name != "FirstRun1_1") {
 																				if (SceneManager.GetActiveScene ().name != "FirstRun1_2") {
 																					if (runeSet == false) {
-																						while (runeRand == gateRand || runeRand == keyRand) {
+																						while ((runeRand == gateRand || runeRand == keyRand) && objects.Length > 2) {
 																							runeRand = Random.Range (0, objects.Length);
 																						}
-																						if (objects.Length != 0) {
+																						if (objects.Length > 2) {
 																							if (objects [runeRand]) {
 																								LootObject lootObject = objects [runeRand].GetComponent<LootObject> ();
 																								lootObject.type = LootObject.TYPE.rune_2;
@@ -650,10 +650,10 @@ public class GameController : MonoBehaviour {
 																			if (SceneManager.GetActiveScene ().name != "FirstRun1_1") {
 																				if (SceneManager.GetActiveScene ().name != "FirstRun1_2") {
 																					if (runeSet == false) {
-																						while (runeRand == gateRand || runeRand == keyRand) {
+																						while ((runeRand == gateRand || runeRand == keyRand) && objects.Length > 2) {
 																							runeRand = Random.Range (0, objects.Length);
 																						}
-																						if (objects.Length != 0) {
+																						if (objects.Length > 2) {
 																							if (objects [runeRand]) {
 																								LootObject lootObject = objects [runeRand].GetComponent<LootObject> ();
 																								lootObject.type = LootObject.TYPE.rune_3;

@@ -390,6 +390,32 @@ public class DungeonTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelWithTooFewSpotsPlacesWhatFitsAndDoesNotHang()
+	{
+		// (dungeon, the Inspector's rooms): the start room alone has no spot; two rooms have two,
+		// the gate's and the key's, and no third for the rune of dungeon 12
+		foreach (var (dungeon, rooms) in new[] { (1, 0), (12, -10) })
+		{
+			EngineHost.Reset();
+			EngineHost.PersistentDataPath = SaveDir;
+			GlobalControll global = MakeGlobal();
+			global.dungeonNumber = dungeon;
+			global.dungeonLevel = dungeon / 2 + 1;
+			EngineHost.RegisterScene("Dungeon", () => BuildLevel(rooms));
+			EngineHost.LoadScene("Dungeon");
+			EngineHost.RunSeconds(1.5f);
+			GameObject key = GameObject.Find("Key");
+			if (dungeon == 1)
+				Assert.True(GameObject.Find("Gate(Clone)") == null && key == null);
+			else
+			{
+				Assert.NotNull(GameObject.Find("Gate(Clone)"));
+				Assert.Equal(LootObject.TYPE.key, key.GetComponent<LootObject>().type);
+			}
+		}
+	}
+
+	[Fact]
 	public void TheLevelEndTakesTheNextFloorOrTheTownWithTheMarkers()
 	{
 		GlobalControll global = MakeGlobal();
